@@ -1,8 +1,6 @@
 using Common;
 using Common.Managers;
 using Gameplay.Achievements;
-using Misc;
-using Protected;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using Common.GameUI;
 using Common.Managers;
 using Gameplay.Upgrades;
 using Gameplay.Upgrades.GeneratorVisualization;
-using Protected;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,8 +3,6 @@ using Common.GameUI;
 using Common.Managers;
 using Gameplay.Upgrades;
 using Gameplay.Upgrades.Generator;
-using Gameplay.Upgrades.Generator.Configs.Enums;
-using Misc;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

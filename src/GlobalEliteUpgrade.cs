@@ -5,7 +5,6 @@ using Gameplay.Upgrades;
 using States;
 using Common.Managers;
 using Common;
-using Protected;
 
 public class GlobalEliteUpgrade : GenericUpgrade
 {

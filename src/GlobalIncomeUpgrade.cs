@@ -1,8 +1,6 @@
-using Common.Extensions;
 using Common.Managers;
 using Common.Utils;
 using Gameplay.Upgrades;
-using Misc;
 using States;
 using TMPro;
 using UnityEngine;

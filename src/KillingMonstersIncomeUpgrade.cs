@@ -2,7 +2,6 @@ using Common.Managers;
 using UnityEngine;
 using UnityEngine.UI;
 using Gameplay.Upgrades;
-using Misc;
 
 /// <summary>
 /// Premium-currency upgrade. Its level lives on the shared GameController, so every instance of

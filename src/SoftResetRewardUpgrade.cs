@@ -1,7 +1,6 @@
 using Gameplay.Upgrades;
 using Common.Managers;
 using UnityEngine.UI;
-using Misc;
 
 public class SoftResetRewardUpgrade : GenericUpgrade
 {

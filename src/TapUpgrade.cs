@@ -1,4 +1,3 @@
-using Misc;
 
 /// <summary>
 /// Buying this raises the level of the generator named by generatorId; the price shown and charged

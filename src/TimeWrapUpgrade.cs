@@ -2,7 +2,6 @@ using Gameplay.Upgrades;
 using Common.Managers;
 using UnityEngine;
 using UnityEngine.UI;
-using Misc;
 
 public class TimeWrapUpgrade : GenericUpgrade
 {

@@ -1,4 +1,3 @@
-using Common.Helpers;
 using Common.Managers;
 using Common.Managers.Audio;
 using Common.Managers.States.UI;

@@ -4,16 +4,13 @@ using Common.Crosspromo;
 using Common.Managers;
 using Common.Managers.Audio;
 using Common.Managers.States;
-using Common.Time;
 using Common.Utils;
 using Gameplay;
 using Gameplay.Audio;
 using Gameplay.Upgrades;
 using GameUI;
-using Misc;
 using UnityEngine;
 using UnityEngine.UI;
-using Logger = Common.Helpers.Logger;
 
 namespace States
 {

@@ -2,7 +2,6 @@ using Common.Managers;
 using Common.Managers.States.UI;
 using GameUI;
 using Gameplay.Upgrades;
-using Misc;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using Common.Managers.States;
 using UnityEngine;
 using Common.Managers;
-using Misc;
 using Gameplay.Upgrades;
 using Gameplay;
 

@@ -1,6 +1,5 @@
 using Common.Managers;
 using Common.Managers.States;
-using Common.Waterfall;
 using UnityEngine;
 
 namespace States

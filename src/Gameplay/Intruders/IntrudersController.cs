@@ -4,7 +4,6 @@ using System.Linq;
 using Common.Managers;
 using Common.Utils;
 using Gameplay.Upgrades;
-using Misc;
 using UnityEngine;
 
 namespace Gameplay.Intruders

@@ -1,7 +1,6 @@
 using System.Collections;
 using Common.Managers;
 using Gameplay.Upgrades.Generator;
-using Misc;
 using UnityEngine;
 
 namespace Gameplay.Upgrades.GeneratorVisualization

@@ -1,5 +1,4 @@
 using Common.Managers;
-using Misc;
 using UnityEngine;
 
 namespace Gameplay.Upgrades.GeneratorVisualization
