@@ -1,0 +1,23 @@
+using Common.Managers;
+using Gameplay;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// One shop row: the product's icon, the rubies it gives and its purchase button.
+/// </summary>
+public class IAPElement : MonoBehaviour
+{
+    public Image productIcon;
+    public TMP_Text valueText;
+    public CustomIAPButton purchaseButton;
+
+    public void Init(IAPStoreManager.IAPProductConfig config)
+    {
+        productIcon.sprite = config.productIcon;
+        valueText.text = Manager.Get<ModelManager>().iapModule.GetIApProductHardValue(config.productId).ToString();
+        purchaseButton.productId = config.productId;
+        purchaseButton.UpdateText();
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Placeholder that marks where a prefab is injected; only named by TitleStateCommonConnector.
+/// </summary>
+public class InjectPrefab : MonoBehaviour
+{
+}
