@@ -98,7 +98,7 @@ namespace Example
                     softUpgradePriceFormula = new SoftUpgradeFormula { variable_B = 5f },
                     eliteUpgradePriceFormula = new GeneralFormula { variable_Base = 1f, variable_Multiplier = 2f },
                     generatorNameTranslationDefaultText = "Building " + k,
-                    upgradeDescriptionTranslationDefaultText = "Doubles the output of building " + k,
+                    upgradeDescriptionTranslationDefaultText = "Raises the output of building " + k,
                     eliteUpgradeDescriptionTranslationDefaultText = "Mana stones boost building " + k
                 });
             }
@@ -202,6 +202,10 @@ namespace Example
             controller.notAvailableToPurchaseModeLevelText = Label("level", unavailable.transform);
             controller.notAvailableToPurchaseModePriceText = Label("price", unavailable.transform);
             controller.smoothBuyOut = AnimationCurve.Linear(0, 0.5f, 1, 0.1f);
+            // The purchase panels start hidden: a bought building's first Update only shows its
+            // production panel and hides the others when that panel was hidden.
+            available.SetActive(false);
+            unavailable.SetActive(false);
             return ui;
         }
 
@@ -244,7 +248,7 @@ namespace Example
                 for (int i = 0; i < thresholds.Length; i++)
                 {
                     tiers.Add(new Achievement { countToUnlock = thresholds[i], rewardAmount = 5 * (i + 1) });
-                    settings.Add(new AchievementManager.GPGSAchievementSetting { commonId = key + "." + i, achievementId = "achievement_" + key.Replace('.', '_') + "_" + i });
+                    settings.Add(new AchievementManager.GPGSAchievementSetting { commonId = key + "." + i, achievementId = key.Replace('.', '_') + "_" + i });
                 }
                 manager.configs.Add(new AchievementsList
                 {
@@ -402,6 +406,11 @@ namespace Example
             c.hideUpgradesListButton = Button("hideUpgradesListButton", upgrades.transform, "Close");
             c.softUpgradesToggle = Toggle("softUpgradesToggle", upgrades.transform);
             c.hardUpgradesToggle = Toggle("hardUpgradesToggle", upgrades.transform);
+            // The soft and hard tabs: one group, the soft one on, as the lists start.
+            var tabs = upgrades.AddComponent<ToggleGroup>();
+            c.softUpgradesToggle.group = tabs;
+            c.hardUpgradesToggle.group = tabs;
+            c.softUpgradesToggle.isOn = true;
             c.softUpgradesList = Node("softUpgradesList", upgrades.transform);
             c.softUpgradesContent = Node("content", c.softUpgradesList.transform).transform;
             c.hardUpgradesList = Node("hardUpgradesList", upgrades.transform);
@@ -543,6 +552,7 @@ namespace Example
         {
             var alert = Node(name, parent);
             alert.AddComponent<Image>();
+            Label("mark", alert.transform).text = "!";
             alert.SetActive(false);
             return alert;
         }

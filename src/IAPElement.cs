@@ -20,4 +20,10 @@ public class IAPElement : MonoBehaviour
         purchaseButton.productId = config.productId;
         purchaseButton.UpdateText();
     }
+
+    // The shop adds fresh rows each time it opens, so a row goes when the shop closes.
+    private void OnDisable()
+    {
+        Destroy(gameObject);
+    }
 }

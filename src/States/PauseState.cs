@@ -8,7 +8,7 @@ namespace States
     {
         protected override bool hasBackground { get { return false; } }
         protected override bool hasBackgroundOverlay { get { return false; } }
-        protected override bool autoShowAds { get { return true; } }
+        protected override bool autoShowAds { get { return false; } }
 
         protected override string contextName { get { return "pause_started"; } }
 

@@ -75,13 +75,15 @@ namespace States
         }
 
         /// <summary>
-        /// Full-reward layout. It leaves foundLittleDescription and foundLessThan100Description
-        /// untouched, so they keep whatever state the scene or an earlier call gave them.
+        /// Full-reward layout.
         /// </summary>
         public void EnoughEliteFound()
         {
             foundDescription.SetActive(true);
             activateDescription.SetActive(true);
+
+            foundLessThan100Description.SetActive(false);
+            foundLittleDescription.SetActive(false);
 
             notFoundDescription.SetActive(false);
             requirementDescription.SetActive(false);

@@ -50,10 +50,12 @@ namespace Common.Managers
         {
         }
 
-        // A stand-in video is always ready.
+        // A stand-in video is ready unless a test says none is.
+        public bool adsReady = true;
+
         public bool AreAnyAdsAvaible()
         {
-            return true;
+            return adsReady;
         }
     }
 

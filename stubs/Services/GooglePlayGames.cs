@@ -20,6 +20,7 @@ namespace Common.Managers
             public void ReportProgress(string id, double progress)
             {
                 reports.Add(new KeyValuePair<string, double>(id, progress));
+                UnityEngine.Debug.Log("Google Play Games: " + id + " " + progress + "%");
             }
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI (Button, Toggle, Slider, Image, Text); no layout or rendering.
+// Stand-in for UnityEngine.UI (Button, Toggle, ToggleGroup, Slider, Image, Text); no layout or rendering.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -64,8 +64,21 @@ namespace UnityEngine.UI
 
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] private bool _isOn;
+        [SerializeField] private ToggleGroup _group;
 
-        // Raises onValueChanged only when the value changes.
+        public ToggleGroup group
+        {
+            get { return _group; }
+            set
+            {
+                _group?.toggles.Remove(this);
+                _group = value;
+                _group?.toggles.Add(this);
+            }
+        }
+
+        // Raises onValueChanged only when the value changes. In a group, turning one on turns the
+        // others off, and the last one on stays on unless the group allows switching off.
         public bool isOn
         {
             get { return _isOn; }
@@ -74,7 +87,12 @@ namespace UnityEngine.UI
                 if (_isOn != value)
                 {
                     _isOn = value;
-                    onValueChanged.Invoke(value);
+                    if (_group != null && (value || !_group.allowSwitchOff && !_group.toggles.Exists(t => t._isOn)))
+                    {
+                        _isOn = true;
+                        _group.toggles.ForEach(t => t.isOn = t == this);
+                    }
+                    onValueChanged.Invoke(_isOn);
                 }
             }
         }
@@ -91,6 +109,12 @@ namespace UnityEngine.UI
                 isOn = !isOn;
             }
         }
+    }
+
+    public class ToggleGroup : MonoBehaviour
+    {
+        public bool allowSwitchOff;
+        [NonSerialized] internal readonly System.Collections.Generic.List<Toggle> toggles = new System.Collections.Generic.List<Toggle>();
     }
 
     public class Slider : Selectable

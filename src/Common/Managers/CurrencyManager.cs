@@ -154,9 +154,9 @@ namespace Common.Managers
 
             GameController.get.SoftReset();
 
-            // Elite gain comes from lifetime soft coins. Soft reset never clears that total, so it
-            // keeps growing across resets.
-            AddElite(_softResetFormula.GetOutput(_lifeTimeSoftCoins));
+            // Adds the gain the confirmation shows: the formula of the lifetime soft coins (never
+            // cleared) less the elite coins already earned.
+            AddElite(GetSoftResetOutput());
         }
 
         public void ResetProgress()

@@ -48,10 +48,9 @@ namespace Gameplay.Upgrades.Generator
 
 		private void InitListeners()
 		{
-			// Created only once, so a repeated InitGenerator adds to the existing events. Each
-			// listener then runs once per registration.
-			if(_eventDictionary == null)
-				_eventDictionary = new Dictionary<Action, GeneratorEvent>();
+			// Created anew, so a repeated InitGenerator (a building rebuilt after a soft reset)
+			// replaces the listeners of the destroyed one.
+			_eventDictionary = new Dictionary<Action, GeneratorEvent>();
 
 			StartListening(_inputEvent, inputAction);
 			StartListening(_outputEvent, outputAction);
