@@ -434,17 +434,17 @@ namespace Example
             return c;
         }
 
-        static GameObject UpgradeRow<T>(string name) where T : MonoBehaviour
+        static GameObject UpgradeRow<T>(string name) where T : GeneratorUpgradeElement
         {
             var row = Prefab(name);
             row.AddComponent<Image>();
             row.AddComponent<ClickerColorController>();
             var element = row.AddComponent<T>();
-            SetField(element, "nameText", Translated("name", row.transform, ""));
-            SetField(element, "descriptionText", Translated("description", row.transform, ""));
-            SetField(element, "levelText", Label("level", row.transform));
-            SetField(element, "priceText", Label("price", row.transform));
-            SetField(element, "buyButton", Node("buyButton", row.transform).AddComponent<Button>());
+            element.nameText = Translated("name", row.transform, "");
+            element.descriptionText = Translated("description", row.transform, "");
+            element.levelText = Label("level", row.transform);
+            element.priceText = Label("price", row.transform);
+            element.buyButton = Node("buyButton", row.transform).AddComponent<Button>();
             return row;
         }
 

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// around its element, puts a click area there and explains it in an info panel. Everything a step
 /// spawns goes under the mask and is destroyed when the step is left.
 /// </summary>
-public class GenericTutorial : MonoBehaviour
+public abstract class GenericTutorial : MonoBehaviour
 {
     /// <summary>
     /// Side of the square highlighted around an element that has no RectTransform.
@@ -40,23 +40,7 @@ public class GenericTutorial : MonoBehaviour
     /// Leaves the current step (its ON_STEP_CHANGE callbacks run) and shows the next one, or ends
     /// the tutorial after the last.
     /// </summary>
-    public virtual void NextStep(float delay = 0f)
-    {
-        ClearMask();
-        StartCoroutine(DoAfter(delay, () =>
-        {
-            RunCallback(tutorialSteps[currentStep], CallbackType.ON_STEP_CHANGE);
-            currentStep++;
-            if (currentStep < tutorialSteps.Length)
-            {
-                SetTutorialStep();
-            }
-            else
-            {
-                EndTutorial();
-            }
-        }));
-    }
+    public abstract void NextStep(float delay = 0f);
 
     public void EndTutorial()
     {
@@ -130,39 +114,12 @@ public class GenericTutorial : MonoBehaviour
         clickArea.AddComponent<Button>().onClick.AddListener(OnTutorialButtonClicked);
     }
 
-    protected virtual void SpawnTutorialStepElements(TutorialStep tutorialStep)
-    {
-        ClearMask();
-        Rect rect = CalculateTargetRect(tutorialStep.element);
-
-        Image maskImage = mask.GetComponent<Image>();
-        maskImage.sprite = GenericTutorialMaskGenerator.CreateMask(rect, tutorialStep.shape, darkColor, customShapeSprite);
-        maskImage.enabled = true;
-
-        InstantiateButtonOnMask(rect);
-        if (infoPanelPrefab != null)
-        {
-            SpawnInfoPanel(tutorialStep, rect);
-        }
-        SpawnArrow(rect);
-    }
-
     /// <summary>
-    /// The panel shows the step's info text; its placement is left to subclasses.
+    /// Shows a step: the mask around its element, a click area there and the info panel.
     /// </summary>
-    protected virtual GameObject SpawnInfoPanel(TutorialStep tutorialStep, Rect rect)
-    {
-        GameObject infoPanel = Instantiate(infoPanelPrefab, mask.transform, false);
-        TranslateTextTMPro infoText = infoPanel.GetComponentInChildren<TranslateTextTMPro>();
-        if (infoText != null)
-        {
-            infoText.defaultText = tutorialStep.infoDefaultText;
-            infoText.translationKey = tutorialStep.infoKey;
-            infoText.ForceRefresh();
-        }
-        tutorialStep.configInfoPanelAfterSpawn?.Invoke(infoPanel);
-        return infoPanel;
-    }
+    protected abstract void SpawnTutorialStepElements(TutorialStep tutorialStep);
+
+    protected abstract GameObject SpawnInfoPanel(TutorialStep tutorialStep, Rect rect);
 
     public void OnTutorialButtonClicked()
     {
