@@ -1,4 +1,4 @@
-// Stands in for the analytics service: events are recorded as "Name(arg, ...)" instead of sent.
+// Stands in for the analytics service: events are recorded as "Name(arg, ...)" and logged instead of sent.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -37,6 +37,7 @@ namespace Common.Managers
         private void Record(string name, params object[] args)
         {
             events.Add(name + "(" + string.Join(", ", args.Select(a => string.Format(CultureInfo.InvariantCulture, "{0}", a))) + ")");
+            UnityEngine.Debug.Log("Stats: " + events[events.Count - 1]);
         }
     }
 }
