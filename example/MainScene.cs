@@ -220,10 +220,8 @@ namespace Example
 
         static T Upgrade<T>(string name, Action<T> setup) where T : GenericUpgrade
         {
-            var row = Prefab(name);
-            row.AddComponent<Image>();
-            row.AddComponent<ClickerColorController>();
-            var upgrade = row.AddComponent<T>();
+            var upgrade = Row<T>(name);
+            var row = upgrade.gameObject;
             upgrade.priceText = Label("price", row.transform);
             upgrade.buyButton = Node("buyButton", row.transform).AddComponent<Button>();
             setup(upgrade);
@@ -436,10 +434,8 @@ namespace Example
 
         static GameObject UpgradeRow<T>(string name) where T : GeneratorUpgradeElement
         {
-            var row = Prefab(name);
-            row.AddComponent<Image>();
-            row.AddComponent<ClickerColorController>();
-            var element = row.AddComponent<T>();
+            var element = Row<T>(name);
+            var row = element.gameObject;
             element.nameText = Translated("name", row.transform, "");
             element.descriptionText = Translated("description", row.transform, "");
             element.levelText = Label("level", row.transform);
@@ -450,10 +446,8 @@ namespace Example
 
         static GameObject AchievementRow()
         {
-            var row = Prefab("Achievement");
-            row.AddComponent<Image>();
-            row.AddComponent<ClickerColorController>();
-            var element = row.AddComponent<AchievementElement>();
+            var element = Row<AchievementElement>("Achievement");
+            var row = element.gameObject;
             element.titleTranslation = Translated("title", row.transform, "");
             element.descriptionTranslation = Translated("description", row.transform, "");
             element.rewardText = Label("reward", row.transform);
@@ -508,6 +502,15 @@ namespace Example
         static GameObject Prefab(string name)
         {
             return EngineHost.CreatePrefab(name);
+        }
+
+        // A list row: the lists shade each one through its colour controller.
+        static T Row<T>(string name) where T : Component
+        {
+            var row = Prefab(name);
+            row.AddComponent<Image>();
+            row.AddComponent<ClickerColorController>();
+            return row.AddComponent<T>();
         }
 
         static T Connector<T>(string name, Transform canvas) where T : Component
