@@ -81,10 +81,10 @@ public class TutorialManager : Manager
     /// </summary>
     private IEnumerator SetGameplayState()
     {
-        // The offline-coins state is left on top. Steps that cast currentState to GameplayState
-        // may then find no connector and add nothing.
-        if (_stateMachineManager.IsCurrentStateA<OfflineCoinsState>())
-            yield break;
+        // The offline-coins popup is not popped: the group waits until the player closes it, so
+        // steps that cast currentState to GameplayState find its connector.
+        while (_stateMachineManager.IsCurrentStateA<OfflineCoinsState>())
+            yield return null;
         
         _stateMachineManager.PopStatesUntil<GameplayState>();
 
@@ -142,7 +142,7 @@ public class TutorialManager : Manager
         steps();
 
         // Every step was already done or could not find its element. The group is marked done so
-        // it never runs again, which also drops any steps skipped for a missing connector.
+        // it never runs again.
         if (_tutorialSteps.Count <= 0)
         {
             TutorialStepCompleted(stepId);

@@ -22,17 +22,6 @@ namespace Tests
             Click("buildingModeToggle");
         }
 
-        // Quits, then moves the quit moment back as if the player had been away that long.
-        void ComeBackAfter(int seconds)
-        {
-            EngineHost.Quit();
-            PlayerPrefs.SetInt("time.controller.quittimestamp", PlayerPrefs.GetInt("time.controller.quittimestamp") - seconds);
-            PlayerPrefs.SetString("QUIT_TIME.end.time", DateTime.Now.AddSeconds(-seconds).ToString());
-            PlayerPrefs.Save();
-            Game.Start(options);
-            Game.Run(2.5f);
-        }
-
         [Fact]
         public void TheBoostPopupClosesOnReturnAndItsAdDoublesIncome()
         {
@@ -75,6 +64,25 @@ namespace Tests
         }
 
         [Fact]
+        public void IncomeDoubledByABoostThatEndedWhileAwayIsRecomputedOnStart()
+        {
+            Start();
+            BuyFirstBuilding();
+            double income = Currency.softCoinsPerSec;
+            Click("boostToggle");
+            Click("BoostPopup/boostButton");
+
+            EngineHost.Quit();
+            PlayerPrefs.SetString("PRODUCTION_BOOST.end.time", DateTime.Now.AddSeconds(-1).ToString());
+            PlayerPrefs.Save();
+            Game.Start(options);
+            Game.Run(0.5f);
+
+            Assert.Equal(income, Currency.softCoinsPerSec);
+            Assert.Equal("1.00/s", Text("perSecond"));
+        }
+
+        [Fact]
         public void TimerTextsShowSecondsThenMinutesThenHours()
         {
             Start();
@@ -101,14 +109,14 @@ namespace Tests
             BuyFirstBuilding();
             double income = Currency.softCoinsPerSec;
 
-            ComeBackAfter(3600);
+            ComeBackAfter(25 * 3600);
 
             Assert.Equal("OfflineCoinsState", Game.CurrentState());
-            Assert.StartsWith("You were away for 1 h 0 m", Text("OfflineCoinsScreen/awayText"));
+            Assert.StartsWith("You were away for 25 h 0 m", Text("OfflineCoinsScreen/awayText"));
             double before = Currency.softCoins;
             Click("OfflineCoinsScreen/returnButton");
             Assert.Equal("GameplayState", Game.CurrentState());
-            Assert.InRange(Currency.softCoins - before, 3600 * income, 3610 * income);
+            Assert.InRange(Currency.softCoins - before, 25 * 3600 * income, 25 * 3600 * income + 10 * income);
         }
 
         [Fact]

@@ -35,6 +35,17 @@ namespace Tests
             Game.Run(0.5f);
         }
 
+        // Quits, then moves the quit moment back as if the player had been away that long.
+        protected void ComeBackAfter(int seconds)
+        {
+            EngineHost.Quit();
+            PlayerPrefs.SetInt("time.controller.quittimestamp", PlayerPrefs.GetInt("time.controller.quittimestamp") - seconds);
+            PlayerPrefs.SetString("QUIT_TIME.end.time", DateTime.Now.AddSeconds(-seconds).ToString());
+            PlayerPrefs.Save();
+            Game.Start(options);
+            Game.Run(2.5f);
+        }
+
         protected static GameObject Find(string path)
         {
             var found = Game.Find(path);

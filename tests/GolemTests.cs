@@ -84,6 +84,38 @@ namespace Tests
         }
 
         [Fact]
+        public void AGolemGoesToABoughtBuildingEvenWhenTheFirstIsNotBought()
+        {
+            Start(developer: true);
+            Click("addSoftButton");
+            Click("buildingModeToggle");
+            Click("Generator2/buyButton");
+            EngineHost.PressKey(KeyCode.Alpha7);
+            Game.Run(8f);
+
+            Assert.True(GameController.get.generatorReferences["Generator2"].generator.config.blockedOutputByIntruder);
+        }
+
+        [Fact]
+        public void TheRitualLeavesNoBlockOnABuildingItsGolemsWereHolding()
+        {
+            StartWithBuildings(1);
+            EngineHost.PressKey(KeyCode.Alpha7);
+            Game.Run(8f);
+            Assert.True(Generator1Blocked);
+
+            Currency.AddSoft(1000000);
+            Click("softResetActivationButton");
+            Click("SoftResetScreen/activateButton");
+            Currency.AddSoft(10);
+            Click("buildingModeToggle");
+            Click("Generator1/buyButton");
+
+            Assert.Empty(Active);
+            Assert.False(Generator1Blocked);
+        }
+
+        [Fact]
         public void TappingAGolemKillsItUnblocksTheBuildingAndPaysForIt()
         {
             StartWithBuildings(1);

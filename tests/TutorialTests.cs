@@ -105,6 +105,26 @@ namespace Tests
         }
 
         [Fact]
+        public void AGroupDueUnderTheOfflineCoinsPopupShowsOnceItIsClosed()
+        {
+            System.IO.File.WriteAllText(prefsPath, "{\"strings\":{\"tutorial.gameplay.steps.completed\":\"true\",\"tutorial.first.building.steps.completed\":\"true\"}}");
+            Start(tutorial: true);
+            Currency.AddSoft(10);
+            GameController.get.BuyGenerator("Generator1");
+            ComeBackAfter(150);
+            Assert.Equal("OfflineCoinsState", Game.CurrentState());
+
+            // "Gold digger" is reached under the popup.
+            Currency.AddSoft(100);
+            Game.Run(0.2f);
+            Assert.Null(Step());
+            Click("OfflineCoinsScreen/returnButton");
+            Game.Run(0.2f);
+
+            Assert.Contains("you completed an achievement", Step());
+        }
+
+        [Fact]
         public void WithTheOptionOffTheTutorialIsMarkedFinishedAndNeverShows()
         {
             Start();

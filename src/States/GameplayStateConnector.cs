@@ -409,10 +409,11 @@ namespace States
 
     public void InitBoostTimer()
     {
-      // A multiplier of 1 or less means no boost is running. Show the alert and let the player
-      // start one.
+      // A multiplier of 1 or less means no boost is running. Income saved with a boost that ended
+      // while away is recomputed; show the alert and let the player start one.
       if (Manager.Get<CurrencyManager>().productionBoost <= 1)
       {
+        Manager.Get<CurrencyManager>().UpdateSoftCoinsPerSec();
         ShowBoostAlertIcon();
         return;
       }

@@ -117,9 +117,8 @@ namespace States
 
             if (_startParameter == null || _startParameter.customDescriptionKey.IsNullOrEmpty())
             {
-                // TimeSpan.Hours runs 0 to 23, so whole days are not shown here. The coin total
-                // still uses the full span.
-                connector.UpdateOfflineCoinsText(Mathf.Abs(passedTime.Hours), 
+                // Whole hours, days included, as the coin total uses the full span.
+                connector.UpdateOfflineCoinsText(Mathf.Abs((int) passedTime.TotalHours), 
                     Mathf.Abs(passedTime.Minutes), 
                     Mathf.Abs(passedTime.Seconds), 
                     _gatheredOfflineCoins.ToFormattedString("0.00"));

@@ -80,9 +80,7 @@ namespace Gameplay.Intruders
             {
                 var spawnPoint = MonoBehaviourSingleton<GameController>.get.caveTransforms.Random();
 
-                var generatorIndex = UnityEngine.Random.Range(0, MonoBehaviourSingleton<GameController>.get.GetGeneratorsCount());
-                var destinationGenerator = MonoBehaviourSingleton<GameController>.get.generatorReferences.ElementAt(generatorIndex);
-                var destinationPosition = destinationGenerator.Value.visualizationConfig.generatorPositionHolder;
+                var destinationPosition = GetDestinationGenerator();
                 
                 var intruder = GetIntruder();
 
@@ -138,11 +136,8 @@ namespace Gameplay.Intruders
 
             var spawnPoint = MonoBehaviourSingleton<GameController>.get.caveTransforms.Random();
             
-            // Every member of the group shares one cave and one target generator. Range excludes
-            // the upper bound.
-            var generatorIndex = UnityEngine.Random.Range(0, MonoBehaviourSingleton<GameController>.get.GetGeneratorsCount());
-            var destinationGenerator = MonoBehaviourSingleton<GameController>.get.generatorReferences.ElementAt(generatorIndex);
-            var destinationPosition = destinationGenerator.Value.visualizationConfig.generatorPositionHolder;
+            // Every member of the group shares one cave and one target generator.
+            var destinationPosition = GetDestinationGenerator();
             
             for (var i = 0; i < _groupSize; i++)
             {
@@ -157,9 +152,7 @@ namespace Gameplay.Intruders
 
         void OfflineSpawnIntrudersGroups()
         {
-            var generatorIndex = UnityEngine.Random.Range(0, MonoBehaviourSingleton<GameController>.get.GetGeneratorsCount());
-            var destinationGenerator = MonoBehaviourSingleton<GameController>.get.generatorReferences.ElementAt(generatorIndex);
-            var destinationPosition = destinationGenerator.Value.visualizationConfig.generatorPositionHolder;
+            var destinationPosition = GetDestinationGenerator();
             var spawnPoint = destinationPosition.intruderDestinationTransform;
             
             for (var i = 0; i < _groupSize; i++)
@@ -176,6 +169,17 @@ namespace Gameplay.Intruders
             }
         }
         
+        /// <summary>
+        /// A random one of the bought buildings, the ones GetGeneratorsCount counts. Range excludes
+        /// the upper bound.
+        /// </summary>
+        GeneratorHolder GetDestinationGenerator()
+        {
+            var boughtGenerators = MonoBehaviourSingleton<GameController>.get.generatorReferences.Values
+                .Where(reference => reference.generator.config.level > 0 && reference.generator.config.upgradeable).ToList();
+            return boughtGenerators[UnityEngine.Random.Range(0, boughtGenerators.Count)].visualizationConfig.generatorPositionHolder;
+        }
+
         /// <summary>
         /// An instance is reused only once its GameObject is inactive. Otherwise a new one is
         /// added, and the pool never shrinks.

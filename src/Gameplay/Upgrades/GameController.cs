@@ -301,6 +301,8 @@ namespace  Gameplay.Upgrades
             foreach (var generatorReference in generatorReferences.Values) {
 
                 generatorReference.generator.config.level = 0;
+                // The golems go below, so none is left to unblock a rebuilt building.
+                generatorReference.generator.config.blockedOutputByIntruder = false;
 
                 // Non-upgradeable generators stay on the map, since Initialize always spawns them.
                 if (generatorReference.generator.config.upgradeable) {
