@@ -92,7 +92,6 @@ namespace Example
                 configs.Add(new GeneratorConfig
                 {
                     id = "Generator" + k,
-                    speed = 1f + (k - 1) * 0.5f,
                     incomeFormula = new GeneralFormula { variable_A = k * k },
                     softGeneratorPriceFormula = new GeneralFormula { variable_Base = 10f * (float)Math.Pow(8, k - 1), variable_Multiplier = 1.15f },
                     softUpgradePriceFormula = new SoftUpgradeFormula { variable_B = 5f },

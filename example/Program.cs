@@ -82,14 +82,15 @@ namespace Example
         }
 
         /// <summary>
-        /// "a/b" is an active object named b below one named a; "b#2" is the second of that name.
+        /// "a/b" is a visible object named b below one named a; "b#2" is the second of that name.
+        /// Objects inside a list slid out of view are left out, as Show leaves them out.
         /// </summary>
         public static GameObject Find(string path)
         {
             var parts = path.Split('/');
             var last = parts[parts.Length - 1].Split('#');
             int index = last.Length > 1 ? int.Parse(last[1]) : 1;
-            var found = EngineHost.liveObjects.Where(go => go.activeInHierarchy && Name(go) == last[0] && Below(go.transform.parent, parts, parts.Length - 2));
+            var found = EngineHost.liveObjects.Where(go => go.activeInHierarchy && Name(go) == last[0] && Below(go.transform.parent, parts, parts.Length - 2) && !InHiddenPanel(go.transform));
             return found.Skip(index - 1).FirstOrDefault();
         }
 
@@ -103,6 +104,18 @@ namespace Example
                 }
             }
             return i < 0;
+        }
+
+        static bool InHiddenPanel(Transform t)
+        {
+            for (; t != null; t = t.parent)
+            {
+                if (MainScene.IsHiddenPanel(t.gameObject))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         public static void Tap(GameObject target)

@@ -76,6 +76,8 @@ namespace Tests
         {
             Start();
             TapMountain(10);
+            // The closed list's buttons are out of a player's reach.
+            Assert.Null(Game.Find("Achievement/claimButton"));
 
             Click("achievementsButton");
 

@@ -146,6 +146,20 @@ namespace Tests
         }
 
         [Fact]
+        public void EachSecondTheBuildingsPayWhatPerSecondShows()
+        {
+            StartBuilding(100);
+            Click("Generator1/buyButton");
+            Click("Generator2/buyButton");
+            Game.Run(1.5f);
+            double coins = Currency.softCoins;
+
+            Game.Run(3f);
+
+            Assert.Equal(coins + 3 * Currency.softCoinsPerSec, Currency.softCoins, 6);
+        }
+
+        [Fact]
         public void WorkersWalkToAMineShaftWaitWalkBackAndHideAndAreReused()
         {
             StartBuilding(10);
@@ -213,6 +227,7 @@ namespace Tests
             var palette = Manager.Get<ClickerColorManager>();
             var red = palette.GetColorForCategory(ClickerColorManager.ColorCategory.BUTTON_STYLE_A_BACKGROUND);
             // The upgrade rows alternate their background.
+            Click("upgradesToggle");
             Assert.Equal(palette.GetColorForCategory(ClickerColorManager.ColorCategory.SCROLL_ELEMENT_1_BACKGROUND), Find("TapUpgrade").GetComponent<Image>().color);
             Assert.Equal(palette.GetColorForCategory(ClickerColorManager.ColorCategory.SCROLL_ELEMENT_2_BACKGROUND), Find("SoftUpgrade").GetComponent<Image>().color);
 
