@@ -1,4 +1,4 @@
-// Stands in for the ad network, its manager and cross-promotion: no ads are shown; the requests are recorded.
+// Stands in for the ad network, its manager and cross-promotion: no ads are shown; the video requests are recorded.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -6,12 +6,10 @@ using UnityEngine;
 public static class AdsHandler
 {
     public static readonly List<string> videoRequests = new List<string>();
-    public static int bannerRequests;
     public static int rewardedVideosShown;
 
     public static void TryToShowBanner(bool x)
     {
-        bannerRequests++;
     }
 
     public static void TryToShowVideo(string context, bool x = false)
@@ -94,21 +92,16 @@ namespace Common.Crosspromo
 {
     public class CrosspromoManager : Common.Managers.Manager
     {
-        // Who asked for the icon now shown, or null.
-        public object iconOwner;
-
         public override void Init()
         {
         }
 
         public void TryToShowIconAt(Canvas canvas, object owner, Vector2 position)
         {
-            iconOwner = owner;
         }
 
         public void DisposeRunningInstance()
         {
-            iconOwner = null;
         }
     }
 }

@@ -1,14 +1,11 @@
-// Stands in for the audio device and its clips and mixers: a played sound is recorded, not heard.
-using System.Collections.Generic;
+// Stands in for the audio device and its clips and mixers: a played sound is not heard.
 using Gameplay.Audio;
 
 namespace Gameplay.Audio
 {
     public enum GameSound
     {
-        None,
-        Click,
-        Popup
+        None
     }
 }
 
@@ -16,15 +13,12 @@ namespace Common.Managers.Audio
 {
     public class Sound
     {
-        public static readonly List<string> played = new List<string>();
-
         // The clip and mixer group are known by name only.
         public string clip;
         public string mixerGroup;
 
         public void Play()
         {
-            played.Add(clip + "@" + mixerGroup);
         }
     }
 

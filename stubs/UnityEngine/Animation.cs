@@ -13,10 +13,6 @@ namespace UnityEngine
 
     public class StateMachineBehaviour : ScriptableObject
     {
-        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
         }
@@ -54,15 +50,10 @@ namespace UnityEngine
             }
             _current = state;
             _stateTime = 0f;
-            foreach (StateMachineBehaviour b in state.behaviours)
-            {
-                b.OnStateEnter(this, Info(), 0);
-            }
         }
 
         public void ResetTrigger(string name) => _triggers.Remove(name);
         public void SetBool(string name, bool value) => _bools[name] = value;
-        public bool GetBool(string name) => _bools.TryGetValue(name, out bool v) && v;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => Info();
 

@@ -127,8 +127,6 @@ namespace UnityEngine
             EngineHost._invokes.Add(new Invocation { owner = this, method = methodName, time = Time.time + time, rate = repeatRate });
         }
 
-        public void CancelInvoke() => EngineHost._invokes.RemoveAll(i => i.owner == this);
-
         public void CancelInvoke(string methodName) => EngineHost._invokes.RemoveAll(i => i.owner == this && i.method == methodName);
     }
 }

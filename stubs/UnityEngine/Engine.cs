@@ -469,17 +469,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void UnloadScene()
-        {
-            foreach (GameObject go in liveObjects)
-            {
-                if (go.transform._parent == null && !go._dontDestroy)
-                {
-                    DestroyNow(go);
-                }
-            }
-        }
-
         internal static IEnumerable<Object> FindAll(Type type)
         {
             if (typeof(GameObject).IsAssignableFrom(type))

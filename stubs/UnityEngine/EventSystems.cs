@@ -16,7 +16,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public int pointerId;
-        public Vector2 position;
 
         public PointerEventData(EventSystem eventSystem)
         {
@@ -35,10 +34,5 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler : IEventSystemHandler
     {
         void OnPointerUp(PointerEventData eventData);
-    }
-
-    public interface IPointerClickHandler : IEventSystemHandler
-    {
-        void OnPointerClick(PointerEventData eventData);
     }
 }

@@ -18,11 +18,6 @@ namespace UnityEngine.Events
             (_listeners ??= new List<UnityAction>()).Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            _listeners?.Remove(call);
-        }
-
         public void RemoveAllListeners()
         {
             _listeners?.Clear();
@@ -55,11 +50,6 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction<T0> call)
         {
             _listeners?.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            _listeners?.Clear();
         }
 
         public void Invoke(T0 arg0)

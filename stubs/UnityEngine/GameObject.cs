@@ -11,14 +11,9 @@ namespace UnityEngine
         internal readonly List<Component> _components = new List<Component>();
         internal bool _activeSelf = true;
         internal bool _prefabRoot;
-        internal bool _dontDestroy;
         Transform _transform;
 
         public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -36,7 +31,6 @@ namespace UnityEngine
         }
 
         public Transform transform => _transform;
-        public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && (_transform._parent == null || _transform._parent._gameObject.activeInHierarchy);
 
@@ -92,12 +86,9 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
             {
-                foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null)
                 {
-                    if (r != null && GetComponent(r) == null)
-                    {
-                        AddComponent(r);
-                    }
+                    AddComponent(req.m_Type0);
                 }
             }
             if (typeof(Transform).IsAssignableFrom(type))
@@ -142,13 +133,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            List<T> list = new List<T>();
-            CollectOwn(list);
-            return list.ToArray();
         }
 
         void CollectOwn<T>(List<T> list)
@@ -204,23 +188,6 @@ namespace UnityEngine
             return default;
         }
 
-        public static GameObject Find(string name)
-        {
-            string[] path = name.TrimStart('/').Split('/');
-            foreach (GameObject go in EngineHost.liveObjects)
-            {
-                if (go.name == path[0] && go.activeInHierarchy && (path.Length == 1 || go.transform._parent == null))
-                {
-                    Transform t = path.Length == 1 ? go.transform : go.transform.Find(name.TrimStart('/').Substring(path[0].Length + 1));
-                    if (t != null && t._gameObject.activeInHierarchy)
-                    {
-                        return t._gameObject;
-                    }
-                }
-            }
-            return null;
-        }
-
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject go in EngineHost.liveObjects)
@@ -269,8 +236,6 @@ namespace UnityEngine
         public int childCount => _children.Count;
         public Transform GetChild(int index) => _children[index];
         public IEnumerator GetEnumerator() => new List<Transform>(_children).GetEnumerator();
-
-        public void SetParent(Transform p) => SetParent(p, true);
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
@@ -333,7 +298,5 @@ namespace UnityEngine
             get => localPosition;
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
-
-        public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
     }
 }

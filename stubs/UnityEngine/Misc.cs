@@ -9,17 +9,14 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         internal static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
 
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
             realtimeSinceStartup += dt;
@@ -27,7 +24,7 @@ namespace UnityEngine
 
         internal static void ResetClock()
         {
-            deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0f;
+            deltaTime = time = realtimeSinceStartup = 0f;
             frameCount = 0;
             timeScale = 1f;
         }
@@ -94,14 +91,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
         Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
     }
 
     // One frame of input from EngineHost.Tap / PressKey.
@@ -109,10 +99,7 @@ namespace UnityEngine
     {
         public static Vector3 mousePosition => new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
         public static bool GetMouseButtonDown(int button) => button == 0 && EngineHost._tapped != null;
-        public static bool GetMouseButton(int button) => button == 0 && EngineHost._tapped != null;
-        public static bool GetMouseButtonUp(int button) => button == 0 && EngineHost._released != null;
         public static bool GetKeyDown(KeyCode key) => EngineHost._keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => EngineHost._keysDown.Contains(key);
     }
 
     public struct Ray
@@ -177,14 +164,8 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
         Android = 11,
         LinuxPlayer = 13,
-        LinuxEditor = 16,
     }
 
     public static class Application
@@ -225,10 +206,6 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 
-    public class AudioClip : Object
-    {
-    }
-
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute
     {
@@ -256,10 +233,6 @@ namespace UnityEngine
         public SpaceAttribute()
         {
         }
-
-        public SpaceAttribute(float height)
-        {
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -275,30 +248,14 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : Attribute
-    {
-        public TooltipAttribute(string tooltip)
-        {
-        }
-    }
-
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
 
         public RequireComponent(Type requiredComponent)
         {
             m_Type0 = requiredComponent;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
         }
     }
 
@@ -314,18 +271,10 @@ namespace UnityEngine
     }
 }
 
-namespace UnityEngine.Audio
-{
-    public class AudioMixerGroup : Object
-    {
-    }
-}
-
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
         Additive,
     }
 
@@ -340,10 +289,6 @@ namespace UnityEngine.SceneManagement
             }
             else
             {
-                if (mode == LoadSceneMode.Single)
-                {
-                    EngineHost.UnloadScene();
-                }
                 EngineHost.LoadScene(build);
             }
             return new AsyncOperation { isDone = true, progress = 1f };

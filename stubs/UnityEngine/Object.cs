@@ -32,11 +32,7 @@ namespace UnityEngine
         internal Object ShallowCopy() => (Object)MemberwiseClone();
 
         public static T Instantiate<T>(T original) where T : Object => (T)EngineHost.Clone(original, null, true);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)EngineHost.Clone(original, parent, false);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)EngineHost.Clone(original, parent, worldPositionStays);
-        public static Object Instantiate(Object original) => EngineHost.Clone(original, null, true);
-        public static Object Instantiate(Object original, Transform parent) => EngineHost.Clone(original, parent, false);
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => EngineHost.Clone(original, parent, worldPositionStays);
 
         // Takes effect at the end of the frame.
         public static void Destroy(Object obj)
@@ -47,13 +43,9 @@ namespace UnityEngine
             }
         }
 
+        // Only additive scene loads happen, so nothing is ever unloaded.
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null)
-            {
-                go.transform.root.gameObject._dontDestroy = true;
-            }
         }
 
         public static Object FindObjectOfType(Type type)
@@ -105,10 +97,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-        public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
     }
 

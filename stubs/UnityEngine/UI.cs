@@ -36,7 +36,7 @@ namespace UnityEngine.UI
         public bool interactable = true;
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -55,7 +55,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
@@ -95,11 +95,6 @@ namespace UnityEngine.UI
                     onValueChanged.Invoke(_isOn);
                 }
             }
-        }
-
-        public void SetIsOnWithoutNotify(bool value)
-        {
-            _isOn = value;
         }
 
         public void OnPointerClick(PointerEventData eventData)
