@@ -273,7 +273,7 @@ namespace Example
                 case "tap": Game.Tap(Target()); break;
                 case "click": Game.Click(Target()); break;
                 case "hold": Game.Hold(Target(), float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture), true); break;
-                case "key": EngineHost.PressKey(words[1].Length == 1 && char.IsDigit(words[1][0]) ? KeyCode.Alpha0 + (words[1][0] - '0') : Enum.Parse<KeyCode>(words[1], true)); Game.Run(Game.FrameTime); break;
+                case "key": EngineHost.PressKey(KeyCode.Alpha0 + int.Parse(words[1])); Game.Run(Game.FrameTime); break;
                 case "show": Console.Write(Game.Show(words.Length > 1 ? words[1] : null)); break;
                 case "pause": EngineHost.Pause(true); break;
                 case "resume": EngineHost.Pause(false); Game.Run(Game.FrameTime); break;
