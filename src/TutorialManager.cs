@@ -112,9 +112,8 @@ public class TutorialManager : Manager
     }
 
     /// <summary>
-    /// Builds one group and starts it. The group key is written as soon as the tutorial starts, not
-    /// when its last step is clicked. _currentCoroutine stays set until the last step's
-    /// ON_STEP_CHANGE callback clears it.
+    /// Builds one group and starts it. The group key is written when the player leaves its last
+    /// step, by the same ON_STEP_CHANGE callback that clears _currentCoroutine.
     /// </summary>
     private IEnumerator ConstructTutorialSteps(string stepId, UnityAction steps, params bool[] additionalBreakCondition)
     {
@@ -157,17 +156,17 @@ public class TutorialManager : Manager
         // leaves it unchanged.
         _tutorial.tutorialSteps = _tutorialSteps.ToArray();
         _tutorial.StartTutorial();
-
-        TutorialStepCompleted(stepId);
     }
 
     /// <summary>
-    /// Frees the one-group-at-a-time slot when the player leaves the group's last step.
+    /// Marks the group done and frees the one-group-at-a-time slot when the player leaves the
+    /// group's last step.
     /// </summary>
     private void AddFinishTutorialStep(string stepId)
     {
         var finishTutorialStepCallback = new GenericTutorial.TutorialCallback{type = GenericTutorial.CallbackType.ON_STEP_CHANGE, action = () =>
         {
+            TutorialStepCompleted(stepId);
             _currentCoroutine = null;
         }};
         _tutorialSteps[_tutorialSteps.Count - 1].tutorialCallbacks.Add(finishTutorialStepCallback);
@@ -565,7 +564,7 @@ public class TutorialManager : Manager
         
         if (getConnector == null) return;
         
-        var eliteMonitor = getConnector.softMonitor;
+        var eliteMonitor = getConnector.eliteMonitor;
         
         var tutorialStep = new ClickerTutorial.ClickerTutorialStep
         {

@@ -72,6 +72,18 @@ namespace Tests
         }
 
         [Fact]
+        public void WithNoPopupAssignedTiersStillUnlockTogether()
+        {
+            Start(developer: true);
+            Achievements.achievementPopupPrefab = null;
+
+            Click("addSoftButton");
+
+            Assert.Equal(2, Achievements.GetUnlockedAchievementsOfType(AchievementType.SoftAmount));
+            Assert.Null(Game.Find("AchievementPopup"));
+        }
+
+        [Fact]
         public void TheListShowsEachAchievementAndClaimGrantsTheUnlockedTiersRubies()
         {
             Start();

@@ -141,6 +141,21 @@ namespace Tests
         }
 
         [Fact]
+        public void TappingAGolemStillWalkingLeavesTheBlockOfOneAtTheBuilding()
+        {
+            StartWithBuildings(1);
+            EngineHost.PressKey(KeyCode.Alpha7);
+            Game.Run(8f);
+            EngineHost.PressKey(KeyCode.Alpha7);
+            Game.Run(Game.FrameTime);
+
+            Game.Tap(Find("Golem#2"));
+
+            Assert.Single(Active);
+            Assert.True(Generator1Blocked);
+        }
+
+        [Fact]
         public void TheRewardIsIncomeTimesBoostSecondsOrByChanceRubies()
         {
             StartWithBuildings(2);

@@ -1,3 +1,4 @@
+using System.Linq;
 using Common.Managers;
 using Common.Model;
 using Example;
@@ -11,6 +12,8 @@ namespace Tests
         [Fact]
         public void StartLoadsMainSceneAndShowsTheGameplayCounters()
         {
+            // The loading screen asks for no video; its context name is empty.
+            int loadingAds = AdsHandler.videoRequests.FindAll(r => r == "").Count;
             Start();
 
             var screen = Game.Show();
@@ -21,6 +24,20 @@ namespace Tests
             Assert.Contains("GameplayScreen/manaStones: 0", screen);
             Assert.Contains("GameplayScreen/perSecond: 0.00/s", screen);
             Assert.Contains("GameplayScreen/mineLevel: 0", screen);
+            Assert.Equal(loadingAds, AdsHandler.videoRequests.FindAll(r => r == "").Count);
+        }
+
+        [Fact]
+        public void WithNoLogoImageTheLoadingScreenStillMovesOn()
+        {
+            Start();
+            Game.Start(options);
+            EngineHost.liveObjects.Select(go => go.GetComponent<States.LoadingStateConnector>()).First(c => c != null).logoImage = null;
+
+            Game.Run(0.5f);
+            Click("pauseButton");
+
+            Assert.Equal("PauseState", Game.CurrentState());
         }
 
         [Fact]

@@ -8,7 +8,7 @@ namespace States
 {
 /// <summary>
 /// Base class for clicker screens. It sets the shared background on start and on unfreeze, and
-/// tries a banner at start and then every 30 seconds of update time.
+/// tries a banner at start and then every 30 seconds of update time, where the screen allows one.
 /// </summary>
 public abstract class ClickerUIState<T> : UIConnectedState<T> where T : UIConnector
 {
@@ -92,7 +92,7 @@ public abstract class ClickerUIState<T> : UIConnectedState<T> where T : UIConnec
     // counter resets to 0 rather than subtracting 30, so any overshoot is dropped.
     _passedSeconds += UnityEngine.Time.deltaTime;
 
-    if (_passedSeconds >= BANNER_TIMER)
+    if (canShowBanner && _passedSeconds >= BANNER_TIMER)
     {
       AdsHandler.TryToShowBanner(false);
       _passedSeconds = 0;

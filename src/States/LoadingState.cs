@@ -58,7 +58,7 @@ namespace States
         {
             _wasLogoLoaded = false;
 
-            if (connector.logoImage == null)
+            if (connector.logoImage != null)
             {
                 connector.logoImage.sprite = Resources.Load<Sprite>(pathToLogo);
                 _wasLogoLoaded = true;
@@ -83,8 +83,6 @@ namespace States
 
         private void UnloadLogo()
         {
-            connector.logoImage = null;
-
             if (_wasLogoLoaded)
             {
                 Resources.UnloadAsset(connector.logoImage.sprite);
@@ -94,6 +92,8 @@ namespace States
             {
                 connector.logoImage.color = Color.black;
             }
+
+            connector.logoImage = null;
         }
         
 
@@ -111,7 +111,7 @@ namespace States
         {
             var showedAds = false;
 
-            connector.loadingFillImage.fillAmount = (Time.realtimeSinceStartup / _endTime);
+            connector.loadingFillImage.fillAmount = 1.0f - (_endTime - Time.realtimeSinceStartup) / TooMuchTimeOnAdsDownload;
             connector.loadingText.text = "Loading... {0}%"
                 .Formatted((connector.loadingFillImage.fillAmount * 100.0f).ToString("F0"));
 

@@ -34,15 +34,12 @@ namespace States
         {
             base.StartState(parameter);
             _startParameter = parameter as WatchAdForBoostPopUpStateStartParameter;
+            connector.onUnlockButtonClicked = OnBoost;
+            connector.onReturnButtonClicked = OnReturn;
 
             if (_startParameter != null && _startParameter.immediatelyAd)
             {
                 OnBoost();
-            }
-            else
-            {
-                connector.onUnlockButtonClicked = OnBoost;
-                connector.onReturnButtonClicked = OnReturn;
             }
         }
 

@@ -83,7 +83,7 @@ namespace Common.Managers
 
             AchievementUnlocked += (sender, e) =>
                                    {
-                                       achievementPopupInstance.Show(e.achievement);
+                                       achievementPopupInstance?.Show(e.achievement);
                                    };
 
             // Keys must be unique commonIds and must match the "<modelSettingsKey>.<index>" ids

@@ -79,12 +79,13 @@ namespace Gameplay.Intruders
         {
             MonoBehaviourSingleton<GameController>.get.tapsNpcsCount += 1;
             _intruderKilled = true;
-            _agent.enabled = false;
             _animator.SetTrigger("Die");
             _intrudersController.IntruderKilled(this);
 
+            // Only an intruder that reached its generator (agent already off) lifts the block.
             if(!_agent.enabled)
                 _generatorVisualization.Unblock();
+            _agent.enabled = false;
         }
 
         private void OnMouseDown()
