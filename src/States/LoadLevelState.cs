@@ -1,39 +1,66 @@
-using Common.Managers.States;
 using System;
+using Common.Managers;
+using Common.Managers.States;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace States
 {
-  /// <summary>
-  /// Each subclass decides how a LoadLevelState is configured before it runs.
-  /// </summary>
-  public abstract class LoadLevelStateStartParameter : StartParameter
-  {
-    abstract public void SetupLoadLevelState(LoadLevelState state);
-  }
-
-  public class LoadLevelDefaultStartParameter : LoadLevelStateStartParameter
-  {
-    public string sceneToLoadName;
-    public Type stateType;
-
-    override public void SetupLoadLevelState(LoadLevelState state)
+    /// <summary>
+    /// Shows the loading screen while something loads. Its LoadLevelStateStartParameter sets the
+    /// three callbacks: startLoading runs when the state starts, and onLoaded runs once, on the
+    /// first update where isLoaded returns true.
+    /// </summary>
+    public class LoadLevelState : ClickerUIState<LoadLevelStateConnector>
     {
-      // The scene load is set up before the state type that follows it.
-      state.LoadScene(sceneToLoadName);
-      state.LoadStateAfter(stateType);
-    }
-  }
+        public Func<bool> isLoaded;
+        public Action onLoaded;
+        public Action startLoading;
 
-  public class LoadLevelOnlyStateStartParameter : LoadLevelStateStartParameter
-  {
-    public Type stateType;
+        private bool _loadedHandled;
 
-    override public void SetupLoadLevelState(LoadLevelState state)
-    {
-      // No scene is loaded. Starting only installs an isLoaded that always returns true, so
-      // loading completes at once.
-      state.startLoading = () => state.isLoaded = () => true;
-      state.LoadStateAfter(stateType);
+        public override void StartState(StartParameter startParameter)
+        {
+            base.StartState(startParameter);
+
+            _loadedHandled = false;
+            ((LoadLevelStateStartParameter)startParameter).SetupLoadLevelState(this);
+            startLoading?.Invoke();
+        }
+
+        public override void UpdateState()
+        {
+            base.UpdateState();
+
+            // A custom start parameter may leave isLoaded unset: then the state never completes.
+            if (_loadedHandled || isLoaded == null || !isLoaded())
+            {
+                return;
+            }
+            _loadedHandled = true;
+            onLoaded?.Invoke();
+        }
+
+        public void LoadScene(string sceneName)
+        {
+            startLoading = () =>
+            {
+                AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
+                isLoaded = () => operation.isDone;
+            };
+        }
+
+        /// <summary>
+        /// Once loaded, sets stateType as the only state (StateMachineManager.SetState with no start
+        /// parameter).
+        /// </summary>
+        public void LoadStateAfter(Type stateType)
+        {
+            onLoaded = () =>
+            {
+                typeof(StateMachineManager).GetMethod("SetState").MakeGenericMethod(stateType)
+                    .Invoke(Manager.Get<StateMachineManager>(), new object[] { null });
+            };
+        }
     }
-  }
 }
