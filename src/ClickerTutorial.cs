@@ -102,7 +102,7 @@ public class ClickerTutorial : GenericTutorial
     /// <param name="rect"></param>
     protected override GameObject SpawnInfoPanel(TutorialStep tutorialStep, Rect rect) 
     {
-        GameObject obj = Instantiate(infoPanelPrefab, mask.transform, false) as GameObject;
+        GameObject obj = Instantiate(infoPanelPrefab, mask.transform, false);
         
         //Rescale to 1x1x1
         obj.transform.localScale = Vector3.one;

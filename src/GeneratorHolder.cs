@@ -25,7 +25,7 @@ public class GeneratorHolder : MonoBehaviour
 			return;
 		}
 
-		GameObject go = Instantiate (generatorUIControllerPrefab, transform, false) as GameObject;
+		GameObject go = Instantiate (generatorUIControllerPrefab, transform, false);
 		generatorUIController = go.GetComponent<GeneratorUIController> ();
 
 		generatorUIController.Init (_generatorId);

@@ -74,7 +74,7 @@ public class GeneratorUIController : MonoBehaviour
     public void Init(string generatorId)
     {
         // The generator must be set before UpdateTexts, which reads its config.
-        _generator = GameController.@get.generatorReferences[generatorId].generator;
+        _generator = GameController.get.generatorReferences[generatorId].generator;
         _currencyManager = Manager.Get<CurrencyManager>();
         UpdateTexts();
     }
@@ -85,7 +85,7 @@ public class GeneratorUIController : MonoBehaviour
         if (_generator == null)
             return;
         
-        if (!GameController.@get.buildingMode)
+        if (!GameController.get.buildingMode)
         {
             canvasMode = CanvasMode.Production;
         }
@@ -205,7 +205,7 @@ public class GeneratorUIController : MonoBehaviour
 
     IEnumerator SmoothBuyUpgrade()
     {
-        GameController.@get.BuyGenerator(_generator.config.id);
+        GameController.get.BuyGenerator(_generator.config.id);
         UpdateTexts();
 
         // Grows by one frame's deltaTime per purchase, not by time held: at 60 fps, 60 purchases

@@ -32,7 +32,7 @@ public class GlobalIncomeUpgrade : GenericUpgrade
 
     protected override void OnBuyUpgrade()
     {
-        MonoBehaviourSingleton<GameController>.get.globalIncomeHardUpgradeLevel += 1;
+        GameController.get.globalIncomeHardUpgradeLevel += 1;
         
         // Charges priceFormulaOutput from the last UpdateElement, which is the price at the level
         // before this purchase. The price is recomputed only at the final UpdateElement.
@@ -55,7 +55,7 @@ public class GlobalIncomeUpgrade : GenericUpgrade
             return;
         
         // The price depends only on the current global upgrade level.
-        priceFormulaOutput = priceFormula.GetOutput(MonoBehaviourSingleton<GameController>.get.globalIncomeHardUpgradeLevel);
+        priceFormulaOutput = priceFormula.GetOutput(GameController.get.globalIncomeHardUpgradeLevel);
         priceText.text = priceFormulaOutput.ToFormattedString("0");
         
         if (priceFormulaOutput <= currencyManager.hardCoins)

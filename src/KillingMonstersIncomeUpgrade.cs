@@ -19,7 +19,7 @@ public class KillingMonstersIncomeUpgrade : GenericUpgrade
 	{
 	    base.Awake();
 	    // Fills the {0} placeholder in the translated description with secondsUpgrade.
-	    descriptionText.AddVisitor(s => StringExtensions.Formatted(s, secondsUpgrade));
+	    descriptionText.AddVisitor(s => s.Formatted(secondsUpgrade));
 	    UpdateElement();
 	}
 	
@@ -35,13 +35,13 @@ public class KillingMonstersIncomeUpgrade : GenericUpgrade
     {
         // The level goes up before payment, but priceFormulaOutput still holds the price for the
         // old level, so the player pays the price that was shown.
-        MonoBehaviourSingleton<Gameplay.Upgrades.GameController>.get.killingMonstersHardUpgradeLevel++;
+        GameController.get.killingMonstersHardUpgradeLevel++;
         currencyManager.AddHard(-priceFormulaOutput);
         
         var gameplaystate = (Manager.Get<StateMachineManager>().currentState as States.GameplayState);
         if(gameplaystate != null) gameplaystate.getConnector.UpdateUpgradesList();
         
-        Manager.Get<StatsManager>().ClickerHardItemBought(StringExtensions.Formatted(ITEM_ID, secondsUpgrade));
+        Manager.Get<StatsManager>().ClickerHardItemBought(ITEM_ID.Formatted(secondsUpgrade));
         UpdateElement();
     }
 
@@ -54,7 +54,7 @@ public class KillingMonstersIncomeUpgrade : GenericUpgrade
 
         // Price grows with the shared level. Buying through any instance reprices all of them on
         // their next refresh.
-        priceFormulaOutput = priceFormula.GetOutput(MonoBehaviourSingleton<Gameplay.Upgrades.GameController>.get.killingMonstersHardUpgradeLevel);
+        priceFormulaOutput = priceFormula.GetOutput(GameController.get.killingMonstersHardUpgradeLevel);
         priceText.text = priceFormulaOutput.ToFormattedString("0");
         buyButton.interactable = priceFormulaOutput <= currencyManager.hardCoins ? true : false;
     }

@@ -11,7 +11,7 @@ public class StatsReporter : MonoBehaviour
         // The configured interval replaces the default 60 seconds. The first report goes out at
         // once.
         _checkingFrequencyInSecs = Manager.Get<ModelManager>().statsModule.GetStatsReportTimer();
-        MonoBehaviourSingleton<GameController>.get.ReportBatchStats();
+        GameController.get.ReportBatchStats();
         _lastCheckTime = Time.realtimeSinceStartup;
         _initialized = true;
     }
@@ -28,7 +28,7 @@ public class StatsReporter : MonoBehaviour
         if (Time.realtimeSinceStartup > _lastCheckTime + _checkingFrequencyInSecs)
         {
             _lastCheckTime = Time.realtimeSinceStartup;
-            MonoBehaviourSingleton<GameController>.get.ReportBatchStats();
+            GameController.get.ReportBatchStats();
         }
 
     }

@@ -19,8 +19,8 @@ public class TimeWrapUpgrade : GenericUpgrade
 	{
         base.Awake();
         _pFormula = new TimeWrapHardUpgradeFormula(priceFormula);
-	    titleText.AddVisitor(s => StringExtensions.Formatted(s, hoursOfTimeWrap));
-	    descriptionText.AddVisitor(s => StringExtensions.Formatted(s, hoursOfTimeWrap));
+	    titleText.AddVisitor(s => s.Formatted(hoursOfTimeWrap));
+	    descriptionText.AddVisitor(s => s.Formatted(hoursOfTimeWrap));
 	    UpdateElement();
 	}
 	
@@ -43,7 +43,7 @@ public class TimeWrapUpgrade : GenericUpgrade
         var gameplaystate = (Manager.Get<StateMachineManager>().currentState as States.GameplayState);
         if(gameplaystate != null) gameplaystate.getConnector.UpdateUpgradesList();
         
-        Manager.Get<StatsManager>().ClickerHardItemBought(StringExtensions.Formatted(ITEM_ID, hoursOfTimeWrap));
+        Manager.Get<StatsManager>().ClickerHardItemBought(ITEM_ID.Formatted(hoursOfTimeWrap));
         UpdateElement();
     }
 
@@ -52,7 +52,7 @@ public class TimeWrapUpgrade : GenericUpgrade
         // Example: 4 hours gives 14400 seconds. Int arithmetic overflows above about 596523 hours.
         var timeWrapSeconds = 3600 * hoursOfTimeWrap;
         var sum = 0d;
-        foreach (var genRef in MonoBehaviourSingleton<Gameplay.Upgrades.GameController>.get.generatorReferences.Values)
+        foreach (var genRef in GameController.get.generatorReferences.Values)
         {
             // Unbuilt generators and generators with upgradeable off add nothing.
             if(genRef.generator.config.level <= 0) continue;

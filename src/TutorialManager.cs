@@ -728,7 +728,7 @@ public class TutorialManager : Manager
     {
         // The click writes the step key before the extra action runs, so the step is recorded even
         // if the action throws.
-        var callback = new GenericTutorial.TutorialCallback
+        return new GenericTutorial.TutorialCallback
         {
             type   = GenericTutorial.CallbackType.ON_ELEMENT_CLICK, 
             action = () =>
@@ -738,7 +738,5 @@ public class TutorialManager : Manager
                 action?.Invoke();
             }
         };
-        
-        return callback;
     }
 }

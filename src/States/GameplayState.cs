@@ -97,7 +97,7 @@ public class GameplayState : ClickerUIState<GameplayStateConnector>
         StartCoroutine(ShowOfflineCoins());
 
         // Start game logic
-        MonoBehaviourSingleton<GameController>.@get.GameplayStarted();
+        GameController.get.GameplayStarted();
 
         _tutorialManager.ConstructGameplayTutorialSteps();
 
@@ -120,7 +120,7 @@ public class GameplayState : ClickerUIState<GameplayStateConnector>
         connector.hardMonitor.text = _currencyManager.hardCoins.ToFormattedString("0");
         connector.eliteMonitor.text = _currencyManager.eliteCoins.ToFormattedString("0");
         connector.softPerSecMonitor.text = "{0}/s".Formatted(_currencyManager.softCoinsPerSec.ToFormattedString("0.00"));
-        connector.mineShaftMonitor.text = MonoBehaviourSingleton<GameController>.@get.mineShaftLevel.ToString();
+        connector.mineShaftMonitor.text = GameController.get.mineShaftLevel.ToString();
 
         // Boost
         UpdateBoostTimer();
@@ -318,7 +318,7 @@ public class GameplayState : ClickerUIState<GameplayStateConnector>
 
     private void BuildingMode(bool active)
     {
-        MonoBehaviourSingleton<GameController>.@get.buildingMode = active;
+        GameController.get.buildingMode = active;
     }
 
     private void ShowEliteUpgrades(bool active)
@@ -399,7 +399,7 @@ public class GameplayState : ClickerUIState<GameplayStateConnector>
 
         // Offline earnings are shown only after more than 60 seconds away and with at least one
         // generator. Exactly 60 seconds shows nothing.
-        if (_timeManager.elapsedSeconds > 60 && MonoBehaviourSingleton<GameController>.@get.GetGeneratorsCount() > 0)
+        if (_timeManager.elapsedSeconds > 60 && GameController.get.GetGeneratorsCount() > 0)
         {
             Manager.Get<StateMachineManager>().PushState<OfflineCoinsState>();
         }

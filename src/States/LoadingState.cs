@@ -109,16 +109,13 @@ namespace States
         /// </summary>
         public override void UpdateState()
         {
-            var showedAds = false;
-
             connector.loadingFillImage.fillAmount = 1.0f - (_endTime - Time.realtimeSinceStartup) / TooMuchTimeOnAdsDownload;
             connector.loadingText.text = "Loading... {0}%"
                 .Formatted((connector.loadingFillImage.fillAmount * 100.0f).ToString("F0"));
 
             var hasTimerExpired = Time.realtimeSinceStartup > _endTime;
-            var hasShownPopUp = showedAds;
 
-            if (hasTimerExpired || hasShownPopUp || heyzapManager.AreAnyAdsAvaible())
+            if (hasTimerExpired || heyzapManager.AreAnyAdsAvaible())
             {
                 Manager.Get<StateMachineManager>().PushState<GameplayState>();
             }

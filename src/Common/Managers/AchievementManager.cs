@@ -173,14 +173,12 @@ namespace Common.Managers
         /// </summary>
         public Achievement GetAchievementOfType(AchievementType type)
         {
-            var firstOrDefault = achievements.Where(a => a.Key == type).SelectMany(kvp => kvp.Value.Where(a => !a.isUnlocked)).FirstOrDefault();
-            return firstOrDefault;
+            return achievements.Where(a => a.Key == type).SelectMany(kvp => kvp.Value.Where(a => !a.isUnlocked)).FirstOrDefault();
         }
 
         public int GetUnlockedAchievementsOfType(AchievementType type)
         {
-            var count = achievements.Where(a => a.Key == type).SelectMany(kvp => kvp.Value.Where(a => a.isUnlocked == true)).Count();
-            return count;
+            return achievements.Where(a => a.Key == type).SelectMany(kvp => kvp.Value.Where(a => a.isUnlocked == true)).Count();
         }
 
         public double GetAchievementProgress(AchievementType type)
@@ -209,8 +207,7 @@ namespace Common.Managers
                 var cnt = 0;
                 foreach (var a in config.list)
                 {
-                    var x = PlayerPrefs.GetString("{0}.{1}.isClaimed".Formatted(config.modelSettingsKey, cnt), false.ToString()).ToBool();
-                    a.isClaimed = x;
+                    a.isClaimed = PlayerPrefs.GetString("{0}.{1}.isClaimed".Formatted(config.modelSettingsKey, cnt), false.ToString()).ToBool();
                     cnt++;
                 }
             }

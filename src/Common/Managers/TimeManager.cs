@@ -66,14 +66,14 @@ namespace Common.Managers
 
 		public override void Init ()
 		{
-			_timeSinceFirstStartup = (float)PlayerPrefs.GetInt("timeSinceStartup", 0);
-			_gameplayTime = (float)PlayerPrefs.GetInt("scaledTimeStartup", 0);
+			_timeSinceFirstStartup = PlayerPrefs.GetInt("timeSinceStartup", 0);
+			_gameplayTime = PlayerPrefs.GetInt("scaledTimeStartup", 0);
 			_lastCheckTime = 0f;
 			Load ();
 			elapsedSeconds = Mathf.FloorToInt (_currentTimeStamp - _lastTimeStamp);
 		}
 
-		new private void Update()
+		private void Update()
 		{
 			// Every few seconds, store the timers in the playerprefs
 			if (Time.realtimeSinceStartup > _lastCheckTime + CheckingFrequencyInSecs)

@@ -77,7 +77,7 @@ namespace Gameplay.Intruders
 
         void KillIntruder()
         {
-            MonoBehaviourSingleton<GameController>.get.tapsNpcsCount += 1;
+            GameController.get.tapsNpcsCount += 1;
             _intruderKilled = true;
             _animator.SetTrigger("Die");
             _intrudersController.IntruderKilled(this);

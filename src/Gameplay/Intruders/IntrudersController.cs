@@ -62,8 +62,8 @@ namespace Gameplay.Intruders
                 // Offline catch-up gives one group per _offlineSpawnTimer seconds away, capped at
                 // half the generator count. Example: 7200 s with a 3600 s timer gives 2 groups,
                 // but 3 generators cap it at 3/2 = 1.
-                int spawnsLeft = Mathf.FloorToInt((float) (_timeManager.elapsedSeconds / _offlineSpawnTimer));
-                spawnsLeft = Mathf.Clamp(spawnsLeft, 0, Mathf.FloorToInt(MonoBehaviourSingleton<GameController>.get.GetGeneratorsCount() / 2));
+                int spawnsLeft = Mathf.FloorToInt(_timeManager.elapsedSeconds / _offlineSpawnTimer);
+                spawnsLeft = Mathf.Clamp(spawnsLeft, 0, Mathf.FloorToInt(GameController.get.GetGeneratorsCount() / 2));
                 
                 for (var i = 0; i < spawnsLeft; i++)
                 {
@@ -78,7 +78,7 @@ namespace Gameplay.Intruders
             // Spawns a single intruder on key 7, ignoring the group cap.
             if (Input.GetKeyDown(KeyCode.Alpha7))
             {
-                var spawnPoint = MonoBehaviourSingleton<GameController>.get.caveTransforms.Random();
+                var spawnPoint = GameController.get.caveTransforms.Random();
 
                 var destinationPosition = GetDestinationGenerator();
                 
@@ -126,7 +126,7 @@ namespace Gameplay.Intruders
                 PlayerPrefs.SetString("intruder.first.time.spawn", "false");
             }
 
-            var maxGeneratorsCountSpawned = Mathf.FloorToInt(MonoBehaviourSingleton<GameController>.get.GetGeneratorsCount() / 2);
+            var maxGeneratorsCountSpawned = Mathf.FloorToInt(GameController.get.GetGeneratorsCount() / 2);
             
             // Example: 6 generators give a cap of 3, so with a group size of 5 a group spawns only
             // while 10 or fewer are active, allowing up to 15. With 2 or 3 generators a group
@@ -134,7 +134,7 @@ namespace Gameplay.Intruders
             if (activeIntruders.Count > (maxGeneratorsCountSpawned - 1) * _groupSize)
                 return;
 
-            var spawnPoint = MonoBehaviourSingleton<GameController>.get.caveTransforms.Random();
+            var spawnPoint = GameController.get.caveTransforms.Random();
             
             // Every member of the group shares one cave and one target generator.
             var destinationPosition = GetDestinationGenerator();
@@ -175,7 +175,7 @@ namespace Gameplay.Intruders
         /// </summary>
         GeneratorHolder GetDestinationGenerator()
         {
-            var boughtGenerators = MonoBehaviourSingleton<GameController>.get.generatorReferences.Values
+            var boughtGenerators = GameController.get.generatorReferences.Values
                 .Where(reference => reference.generator.config.level > 0 && reference.generator.config.upgradeable).ToList();
             return boughtGenerators[UnityEngine.Random.Range(0, boughtGenerators.Count)].visualizationConfig.generatorPositionHolder;
         }
@@ -209,13 +209,13 @@ namespace Gameplay.Intruders
             if (UnityEngine.Random.value <= _onKillHardDropChance)
             {
                 _currencyManager.AddHard(_onKillHardDropAmount);
-                MonoBehaviourSingleton<ValueIndicatorPool>.get.ShowIndicator(_onKillHardDropAmount.ToString(), false);
+                ValueIndicatorPool.get.ShowIndicator(_onKillHardDropAmount.ToString(), false);
             }
             else
             {
                 var multiBonus = GetIntrudersSoftCoins();
                 _currencyManager.AddSoft(multiBonus);
-                MonoBehaviourSingleton<ValueIndicatorPool>.get.ShowIndicator(multiBonus.ToFormattedString("0.00"), true);
+                ValueIndicatorPool.get.ShowIndicator(multiBonus.ToFormattedString("0.00"), true);
             }
 
             // Removing the intruder frees room under the spawn cap.
@@ -228,10 +228,10 @@ namespace Gameplay.Intruders
             var generatorMultiplier = 0d;
             // Example: 60 + mine shaft level 4 × 5 + 0 = 80, so each counted generator adds 80 ×
             // its income amount.
-            var overallBoost = _onKillGlobalProductionTime + MonoBehaviourSingleton<GameController>.get.mineShaftLevel * _onKillMineShaftBoostTime + _currencyManager.killingMonstersTimeBoost;
+            var overallBoost = _onKillGlobalProductionTime + GameController.get.mineShaftLevel * _onKillMineShaftBoostTime + _currencyManager.killingMonstersTimeBoost;
 
             
-            foreach (var generatorReference in MonoBehaviourSingleton<GameController>.get.generatorReferences.Values)
+            foreach (var generatorReference in GameController.get.generatorReferences.Values)
             {
                 // Generators at level 0 or below, or not upgradeable, add nothing. If none
                 // qualify, the kill pays 0.

@@ -239,7 +239,7 @@ namespace  Gameplay.Upgrades
             // child, which is initialised in place.
             if (generatorConfig.visualizationObject != null) {
                 
-                GameObject instance = Instantiate (generatorConfig.visualizationObject.gameObject, generatorConfig.generatorPositionHolder.transform, false) as GameObject;
+                GameObject instance = Instantiate (generatorConfig.visualizationObject.gameObject, generatorConfig.generatorPositionHolder.transform, false);
                 
                 if (instance == null) {
                     

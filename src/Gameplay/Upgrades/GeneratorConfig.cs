@@ -90,10 +90,8 @@ namespace Gameplay.Upgrades
 		{
 			// Soft upgrade price comes from the building price at the required level, not at the
 			// current level.
-			var buildingPrice = (double)softGeneratorPriceFormula.GetOutput(upgradeRequirement);
-			var result = softUpgradePriceFormula.GetOutput(buildingPrice);
-
-			return result;
+			var buildingPrice = softGeneratorPriceFormula.GetOutput(upgradeRequirement);
+			return softUpgradePriceFormula.GetOutput(buildingPrice);
 		}
 
 		public double GetEliteUpgradePriceForNextLevel()

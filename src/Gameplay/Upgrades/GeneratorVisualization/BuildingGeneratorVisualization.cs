@@ -21,7 +21,7 @@ namespace Gameplay.Upgrades.GeneratorVisualization
         public override void Init(string id, string outputName)
         {
             base.Init(id, outputName);
-            _generator = GameController.@get.generatorReferences[id].generator;
+            _generator = GameController.get.generatorReferences[id].generator;
             _generator.InitGenerator(InputAction, OutputAction);
             _currencyManager = Manager.Get<CurrencyManager>();
             

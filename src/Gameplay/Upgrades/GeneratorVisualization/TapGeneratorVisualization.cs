@@ -49,7 +49,7 @@ namespace Gameplay.Upgrades.GeneratorVisualization
         public override void Init(string id, string outputName)
         {
             base.Init(id, outputName);
-            _generator = GameController.@get.generatorReferences[id].generator;
+            _generator = GameController.get.generatorReferences[id].generator;
             _generator.InitGenerator(InputAction, OutputAction);
             _currencyManager = Manager.Get<CurrencyManager>();
 
@@ -69,7 +69,7 @@ namespace Gameplay.Upgrades.GeneratorVisualization
         {
             // The tap boost is added on top of the generator's income for every output.
             var allProduction = _generator.config.GetIncomeAmount() + _currencyManager.tapIncomeProductionBoost;
-            ValueIndicatorPool.@get.ShowIndicator(allProduction.ToFormattedString("F2"));
+            ValueIndicatorPool.get.ShowIndicator(allProduction.ToFormattedString("F2"));
             _currencyManager.AddSoft(allProduction);
             // Restored so the next tap produces again.
             hp = 1;
@@ -79,7 +79,7 @@ namespace Gameplay.Upgrades.GeneratorVisualization
 
         private void Tapped()
         {
-            GameController.@get.tapsGeneratorCount++;
+            GameController.get.tapsGeneratorCount++;
             _generator.TriggerEvent(Generator.Generator.Action.INPUT, 1);
             Manager.Get<AchievementManager>().RegisterEvent(AchievementType.TapsAmount);
         }
