@@ -159,18 +159,18 @@ public class ClickerTutorial : GenericTutorial
         infoPanelRT.anchoredPosition = position;
 
         //Localize info text
-        TranslateTextTMPro ttt = obj.GetComponentInChildren<TranslateTextTMPro>();
-        if (ttt != null)
+        TranslateTextTMPro translateText = obj.GetComponentInChildren<TranslateTextTMPro>();
+        if (translateText != null)
         {
             // Key and default must be set before the refresh. The text updates on the panel's next
             // Update, not here.
-            ttt.defaultText = step.infoDefaultText;
-            ttt.translationKey = step.infoKey;
+            translateText.defaultText = step.infoDefaultText;
+            translateText.translationKey = step.infoKey;
             if (step.translationVisitor != null)
             {
-                ttt.AddVisitor(step.translationVisitor);
+                translateText.AddVisitor(step.translationVisitor);
             }
-            ttt.ForceRefresh();
+            translateText.ForceRefresh();
         }
         // Runs last, so it can override the placement and text set above.
         if (step.configInfoPanelAfterSpawn != null)

@@ -31,7 +31,7 @@ public class DevModeController : MonoBehaviour
         _currencyManager = Common.Managers.Manager.Get<CurrencyManager>();
         timeWraph6hButton.onClick.AddListener(TimeWrap);
         resetAllProgressButton.onClick.AddListener(ResetProgress);
-        autoTapButton.onClick.AddListener(EnableAutoTapping);
+        autoTapButton.onClick.AddListener(ToggleAutoTapping);
     }
 
     /// <summary>
@@ -47,11 +47,11 @@ public class DevModeController : MonoBehaviour
         _currencyManager.ResetProgress();
     }
 
-    private void EnableAutoTapping()
+    private void ToggleAutoTapping()
     {
-        GeneratorReferences referenece = GameController.get.generatorReferences["TapGenerator"];
-        TapGeneratorVisualization genVisualization = referenece.visualizationConfig.generatorPositionHolder.GetComponentInChildren<TapGeneratorVisualization>();
-        genVisualization.EnableAutoTap();
+        GeneratorReferences reference = GameController.get.generatorReferences["TapGenerator"];
+        TapGeneratorVisualization genVisualization = reference.visualizationConfig.generatorPositionHolder.GetComponentInChildren<TapGeneratorVisualization>();
+        genVisualization.ToggleAutoTap();
         autoTappingEnabled = !autoTappingEnabled;
         var onOff = autoTappingEnabled == false ? "OFF" : "ON";
         autoTapButton.GetComponentInChildren<TMP_Text>().text = "Auto Tap {0}".Formatted(onOff);

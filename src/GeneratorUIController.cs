@@ -37,7 +37,7 @@ public class GeneratorUIController : MonoBehaviour
     
     private Coroutine _buyOutCoroutine;
 
-    private float _buyOutSpeed = 1f;
+    private float _buyOutDelay = 1f;
     /// <summary>
     /// Maps the press timer to the wait in seconds between repeated purchases while the buy button
     /// is held.
@@ -56,7 +56,7 @@ public class GeneratorUIController : MonoBehaviour
         // next one.
         buyButton.onFingerDown = fingerId =>
         {
-            _buyOutSpeed = smoothBuyOut.Evaluate(_upgradePressTimer);
+            _buyOutDelay = smoothBuyOut.Evaluate(_upgradePressTimer);
             _buyOutCoroutine = StartCoroutine(SmoothBuyUpgrade());
         };
         buyButton.onFingerUp = fingerId =>
@@ -162,7 +162,7 @@ public class GeneratorUIController : MonoBehaviour
         {
             // Re-evaluated while held, so the wait between purchases follows the curve as the
             // timer grows.
-            _buyOutSpeed = smoothBuyOut.Evaluate(_upgradePressTimer);
+            _buyOutDelay = smoothBuyOut.Evaluate(_upgradePressTimer);
         }
         
         // Texts are set only when the panel switches in; after that, UpdateTexts refreshes them
@@ -212,7 +212,7 @@ public class GeneratorUIController : MonoBehaviour
         // move it about 1.0 along the curve.
         _upgradePressTimer += Time.deltaTime;
         
-        yield return new WaitForSeconds(_buyOutSpeed);
+        yield return new WaitForSeconds(_buyOutDelay);
         
         // Each step starts the next and stores its handle, so StopCoroutine always reaches the
         // live one.

@@ -32,7 +32,7 @@ public class IAPStoreManager : Common.Managers.Manager, IStoreListener {
 	private static IAPStoreManager _instance;
 	private ProductCatalog _catalog;
 
-	private IAPListener _mListener;
+	private IAPListener _listener;
 	private List<CustomIAPButton> _activeButtons = new List<CustomIAPButton>();
 
 	private IStoreController _controller;
@@ -80,20 +80,20 @@ public class IAPStoreManager : Common.Managers.Manager, IStoreListener {
 	/// Only one listener is kept; a later call replaces the earlier one.
 	/// </summary>
 	public void AddListener(IAPListener listener) {
-		if (_mListener != null) {
+		if (_listener != null) {
 			Debug.LogWarning("There is more than one active IAPListener. " +
 							 "Only the most recent IAPListener will receive purchase events.");
 		}
 
-		_mListener = listener;
+		_listener = listener;
 	}
 
 	/// <summary>
 	/// Clears only when the same listener asks, so a stale removal cannot drop a newer listener.
 	/// </summary>
 	public void RemoveListener(IAPListener listener) {
-		if (_mListener == listener) {
-			_mListener = null;
+		if (_listener == listener) {
+			_listener = null;
 		}
 	}
 
@@ -135,8 +135,8 @@ public class IAPStoreManager : Common.Managers.Manager, IStoreListener {
 				return button.ProcessPurchase(e);
 			}
 		}
-		if (_mListener != null) {
-			return _mListener.ProcessPurchase(e);
+		if (_listener != null) {
+			return _listener.ProcessPurchase(e);
 		} else {
 			Debug.LogWarning("Purchase not correctly processed for product \"" +
 							 e.purchasedProduct.definition.id + "\". Add an active CustomIAPButton " +
@@ -155,8 +155,8 @@ public class IAPStoreManager : Common.Managers.Manager, IStoreListener {
 				return;
 			}
 		}
-		if (_mListener != null) {
-			_mListener.OnPurchaseFailed(product, reason);
+		if (_listener != null) {
+			_listener.OnPurchaseFailed(product, reason);
 		} else {
 			Debug.LogWarning("Failed purchase not correctly handled for product \"" + 
 							 product.definition.id + "\". Add an active CustomIAPButton " +

@@ -26,7 +26,7 @@ public class KillingMonstersIncomeUpgrade : GenericUpgrade
     protected override void InitFormulaVariables()
     {
         priceFormula.variable_Base = modelManager.upgradesModule.GetKillingMonstersIncomePriceFormulaBase();
-        priceFormula.variable_Multiplier = modelManager.upgradesModule.GetKillingMonstersIncomePriceFormulaBaseMultilpier();
+        priceFormula.variable_Multiplier = modelManager.upgradesModule.GetKillingMonstersIncomePriceFormulaBaseMultiplier();
         priceFormula.variable_A = modelManager.upgradesModule.GetKillingMonstersIncomePriceFormulaVariable_A();
         priceFormula.variable_B = modelManager.upgradesModule.GetKillingMonstersIncomePriceFormulaVariable_B();
     }

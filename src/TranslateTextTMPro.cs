@@ -90,9 +90,9 @@ public class TranslateTextTMPro : MonoBehaviour
             newText = defaultText;
         }
         // Visitors run in the order they were added, each taking the previous one's output.
-        foreach (var vs in onVisitTexts)
+        foreach (var visitor in onVisitTexts)
         {
-            newText = vs(newText);
+            newText = visitor(newText);
         }
         textComponent.text = newText;
     }

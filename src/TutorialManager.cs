@@ -305,11 +305,11 @@ public class TutorialManager : Manager
         if(stepCompleted) return;
 
         // Without a GameplayState connector, this step is not added at all.
-        var getConnector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
+        var connector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
 
-        if (getConnector == null) return;
+        if (connector == null) return;
         
-        var buildingModeToggle = getConnector.buildingModeToggle;
+        var buildingModeToggle = connector.buildingModeToggle;
         var tutorialStep       = new ClickerTutorial.ClickerTutorialStep
         {
             element = buildingModeToggle.gameObject,
@@ -361,14 +361,14 @@ public class TutorialManager : Manager
         var stepCompleted = PlayerPrefs.GetString("tutorial.step.3.completed", "false").ToBool();
         if(stepCompleted) return;
 
-        var getConnector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
+        var connector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
         
-        if (getConnector == null) return;
+        if (connector == null) return;
         
         var tutorialStep = new ClickerTutorial.ClickerTutorialStep
         {
             useButtonFromInfoPanel = true,
-            element = getConnector.softMonitor.gameObject,
+            element = connector.softMonitor.gameObject,
             shape = GenericTutorial.Shape.WHOLE_SCREEN_DARK,
             infoPanelCentered = true,
             infoKey = "tutorial.step.4",
@@ -385,16 +385,16 @@ public class TutorialManager : Manager
         var stepCompleted = PlayerPrefs.GetString("tutorial.step.4.completed", "false").ToBool();
         if(stepCompleted) return;
         
-        var getConnector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
+        var connector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
         
-        if (getConnector == null) return;
+        if (connector == null) return;
         
         // translationVisitor fills the localised text with the boost as a percentage. A
         // mineShaftLevelBoostBase of 0.01 gives 1, matching the "1%" in the default text.
         var tutorialStep = new ClickerTutorial.ClickerTutorialStep
         {
             useButtonFromInfoPanel = true,
-            element = getConnector.mineShaftMonitor.gameObject,
+            element = connector.mineShaftMonitor.gameObject,
             shape = GenericTutorial.Shape.CUSTOM,
             infoKey = "tutorial.step.5",
             infoDefaultText = "<uppercase><font=\"OpenSans-ExtraBold SDF\">This is your mine level</font><br><br>every<font=\"OpenSans-ExtraBold SDF\"> 10 building upgrades</font> you level up.<br><br>every level up increases your production by <font=\"OpenSans-ExtraBold SDF\">1%</font></uppercase>",
@@ -410,11 +410,11 @@ public class TutorialManager : Manager
         var stepCompleted = PlayerPrefs.GetString("tutorial.step.5.completed", "false").ToBool();
         if(stepCompleted) return;
         
-        var getConnector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
+        var connector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
         
-        if (getConnector == null) return;
+        if (connector == null) return;
         
-        var upgradesToggle = getConnector.upgradesToggle;
+        var upgradesToggle = connector.upgradesToggle;
         
         var tutorialStep = new ClickerTutorial.ClickerTutorialStep
         {
@@ -440,13 +440,13 @@ public class TutorialManager : Manager
         var stepCompleted = PlayerPrefs.GetString("tutorial.step.6.completed", "false").ToBool();
         if(stepCompleted) return;
         
-        var getConnector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
+        var connector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
         
-        if (getConnector == null) return;
+        if (connector == null) return;
         
         // The tap upgrade is expected to be the first child of softUpgradesContent, with a
         // TapUpgrade component on it.
-        var tapUpgradeButton = getConnector.softUpgradesContent.GetChild(0).GetComponent<TapUpgrade>().buyButton;
+        var tapUpgradeButton = connector.softUpgradesContent.GetChild(0).GetComponent<TapUpgrade>().buyButton;
         
         var tutorialStep = new ClickerTutorial.ClickerTutorialStep
         {
@@ -472,11 +472,11 @@ public class TutorialManager : Manager
         var stepCompleted = PlayerPrefs.GetString("tutorial.step.7.completed", "false").ToBool();
         if(stepCompleted) return;
         
-        var getConnector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
+        var connector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
         
-        if (getConnector == null) return;
+        if (connector == null) return;
         
-        var hardUpgradesToggle = getConnector.hardUpgradesToggle;
+        var hardUpgradesToggle = connector.hardUpgradesToggle;
         
         var tutorialStep = new ClickerTutorial.ClickerTutorialStep
         {
@@ -501,11 +501,11 @@ public class TutorialManager : Manager
         var stepCompleted = PlayerPrefs.GetString("tutorial.step.8.completed", "false").ToBool();
         if(stepCompleted) return;
         
-        var getConnector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
+        var connector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
         
-        if (getConnector == null) return;
+        if (connector == null) return;
         
-        var boostToggle = getConnector.boostToggle;
+        var boostToggle = connector.boostToggle;
         
         var tutorialStep = new ClickerTutorial.ClickerTutorialStep
         {
@@ -530,11 +530,11 @@ public class TutorialManager : Manager
         var stepCompleted = PlayerPrefs.GetString("tutorial.step.9.completed", "false").ToBool();
         if(stepCompleted) return;
         
-        var getConnector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
+        var connector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
         
-        if (getConnector == null) return;
+        if (connector == null) return;
         
-        var eliteUpgradesToggle = getConnector.eliteUpgradesToggle;
+        var eliteUpgradesToggle = connector.eliteUpgradesToggle;
         
         var tutorialStep = new ClickerTutorial.ClickerTutorialStep
         {
@@ -560,11 +560,11 @@ public class TutorialManager : Manager
         var stepCompleted = PlayerPrefs.GetString("tutorial.step.10.completed", "false").ToBool();
         if(stepCompleted) return;
         
-        var getConnector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
+        var connector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
         
-        if (getConnector == null) return;
+        if (connector == null) return;
         
-        var eliteMonitor = getConnector.eliteMonitor;
+        var eliteMonitor = connector.eliteMonitor;
         
         var tutorialStep = new ClickerTutorial.ClickerTutorialStep
         {
@@ -587,11 +587,11 @@ public class TutorialManager : Manager
         var stepCompleted = PlayerPrefs.GetString("tutorial.step.11.completed", "false").ToBool();
         if(stepCompleted) return;
         
-        var getConnector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
+        var connector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
         
-        if (getConnector == null) return;
+        if (connector == null) return;
         
-        var activationButton = getConnector.softResetActivationButton;
+        var activationButton = connector.softResetActivationButton;
         
         var tutorialStep = new ClickerTutorial.ClickerTutorialStep
         {
@@ -614,16 +614,16 @@ public class TutorialManager : Manager
         var stepCompleted = PlayerPrefs.GetString("tutorial.step.12.completed", "false").ToBool();
         if(stepCompleted) return;
         
-        var getConnector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
+        var connector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
         
-        if (getConnector == null) return;
+        if (connector == null) return;
         
-        var activator = getConnector.eliteAfterResetText;
+        var eliteAfterResetText = connector.eliteAfterResetText;
         
         var tutorialStep = new ClickerTutorial.ClickerTutorialStep
         {
             useButtonFromInfoPanel = true,
-            element = activator.gameObject,
+            element = eliteAfterResetText.gameObject,
             shape = GenericTutorial.Shape.WHOLE_SCREEN_DARK,
             infoPanelCentered = true,
             infoKey = "tutorial.step.13",
@@ -641,11 +641,11 @@ public class TutorialManager : Manager
         var stepCompleted = PlayerPrefs.GetString("tutorial.step.13.completed", "false").ToBool();
         if(stepCompleted) return;
         
-        var getConnector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
+        var connector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
         
-        if (getConnector == null) return;
+        if (connector == null) return;
         
-        var achievementsButton = getConnector.achievementsButton;
+        var achievementsButton = connector.achievementsButton;
         
         var tutorialStep = new ClickerTutorial.ClickerTutorialStep
         {
@@ -698,14 +698,14 @@ public class TutorialManager : Manager
         var stepCompleted = PlayerPrefs.GetString("tutorial.step.15.completed", "false").ToBool();
         if(stepCompleted) return;
         
-        var getConnector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
+        var connector = (_stateMachineManager.currentState as GameplayState)?.getConnector;
         
-        if (getConnector == null) return;
+        if (connector == null) return;
         
         var tutorialStep = new ClickerTutorial.ClickerTutorialStep
         {
             useButtonFromInfoPanel = true,
-            element = getConnector.softMonitor.gameObject,
+            element = connector.softMonitor.gameObject,
             shape = GenericTutorial.Shape.WHOLE_SCREEN_DARK,
             infoPanelCentered = true,
             infoKey = "tutorial.step.16",

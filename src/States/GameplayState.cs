@@ -76,7 +76,7 @@ public class GameplayState : ClickerUIState<GameplayStateConnector>
 
         // Init UI actions
         connector.onPauseButtonClicked = ShowPauseWindow;
-        connector.onAddMOreCoinsButton = ShowShopWindow;
+        connector.onAddMoreCoinsButton = ShowShopWindow;
         connector.onSpecialOfferButton = ShowShopWindow;
         connector.onSoftResetActivate = SoftReset;
         connector.onShowAchievementsButtonClicked = ShowAchievements;

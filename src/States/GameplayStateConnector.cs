@@ -73,7 +73,7 @@ namespace States
     public delegate void OnButtonClicked();
 
     public OnButtonClicked onPauseButtonClicked;
-    public OnButtonClicked onAddMOreCoinsButton;
+    public OnButtonClicked onAddMoreCoinsButton;
     public OnButtonClicked onSoftResetActivate;
     public OnButtonClicked onSpecialOfferButton;
 
@@ -107,8 +107,8 @@ namespace States
 
       addMoreCoinsButton.onClick.AddListener(() =>
       {
-        if (onAddMOreCoinsButton != null)
-          onAddMOreCoinsButton();
+        if (onAddMoreCoinsButton != null)
+          onAddMoreCoinsButton();
       });
 
       softResetActivationButton.onClick.AddListener(() =>

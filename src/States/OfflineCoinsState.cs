@@ -134,9 +134,9 @@ namespace States
 
         private void UpdateDoubleCoinsText()
         {
-            var timeOfActivity = _timeManager.GetTimeLeftFor(TimeManager.TimerType.OFFLINE_DOUBLE_COINS);
+            var timeLeft = _timeManager.GetTimeLeftFor(TimeManager.TimerType.OFFLINE_DOUBLE_COINS);
 
-            if (timeOfActivity.TotalSeconds <= 0.0) 
+            if (timeLeft.TotalSeconds <= 0.0) 
             {
                 if (!connector.doubleButton.gameObject.activeSelf)
                     connector.doubleButton.gameObject.SetActive(true);
@@ -149,12 +149,12 @@ namespace States
 
             // Units follow size: up to a minute shows seconds, up to an hour shows minutes and
             // seconds, and beyond that hours and minutes, e.g. 3725 s reads "1 h 2 m".
-            if (timeOfActivity.TotalSeconds <= 60) {
-                connector.doubleCoinsTimerText.text = "{0} s".Formatted(timeOfActivity.Seconds);
-            } else if (timeOfActivity.TotalSeconds <= 3600) {
-                connector.doubleCoinsTimerText.text = "{0} m {1} s".Formatted(timeOfActivity.Minutes, timeOfActivity.Seconds);
+            if (timeLeft.TotalSeconds <= 60) {
+                connector.doubleCoinsTimerText.text = "{0} s".Formatted(timeLeft.Seconds);
+            } else if (timeLeft.TotalSeconds <= 3600) {
+                connector.doubleCoinsTimerText.text = "{0} m {1} s".Formatted(timeLeft.Minutes, timeLeft.Seconds);
             } else {
-                connector.doubleCoinsTimerText.text = "{0} h {1} m".Formatted(timeOfActivity.Hours, timeOfActivity.Minutes);
+                connector.doubleCoinsTimerText.text = "{0} h {1} m".Formatted(timeLeft.Hours, timeLeft.Minutes);
             }
         }
 

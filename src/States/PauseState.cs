@@ -27,11 +27,11 @@ namespace States
 
         private void ShowRateUsIfNeeded()
         {
-            // Read from the key "timeSinceStartup" and passed on as the last login's second of
-            // day. It is 0 when nothing was saved.
-            var lastLoginSecondOfDay = PlayerPrefs.GetInt("timeSinceStartup", 0);
+            // Read from the key "timeSinceStartup": the seconds played since the first start. It
+            // is 0 when nothing was saved.
+            var secondsPlayed = PlayerPrefs.GetInt("timeSinceStartup", 0);
 
-            if( Manager.Get<ModelManager>().timeBasedRateUs.HasToShowRateReminder( lastLoginSecondOfDay ) )
+            if( Manager.Get<ModelManager>().timeBasedRateUs.HasToShowRateReminder( secondsPlayed ) )
             {
                 Manager.Get<StateMachineManager>().PushState<RateUsState>();
             }

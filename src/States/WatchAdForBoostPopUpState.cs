@@ -34,7 +34,7 @@ namespace States
         {
             base.StartState(parameter);
             _startParameter = parameter as WatchAdForBoostPopUpStateStartParameter;
-            connector.onUnlockButtonClicked = OnBoost;
+            connector.onBoostButtonClicked = OnBoost;
             connector.onReturnButtonClicked = OnReturn;
 
             if (_startParameter != null && _startParameter.immediatelyAd)

@@ -14,7 +14,7 @@ namespace States
         public delegate void OnClick();
 
         public OnClick onReturnButtonClicked;
-        public OnClick onUnlockButtonClicked;
+        public OnClick onBoostButtonClicked;
 
         /// <summary>
         /// Listeners are added once and forward to whichever delegate is assigned later, so the
@@ -24,9 +24,9 @@ namespace States
         {
             boostButton.onClick.AddListener(delegate
             {
-                if (onUnlockButtonClicked != null)
+                if (onBoostButtonClicked != null)
                 {
-                    onUnlockButtonClicked();
+                    onBoostButtonClicked();
                 }
             });
 

@@ -101,14 +101,14 @@ namespace Common.Managers
         {
             foreach (var config in configs)
             {
-                var count = 0;
-                var expName = config.modelSettingsKey;
+                var index = 0;
+                var settingsKey = config.modelSettingsKey;
                 foreach (var a in achievements[config.achievementType])
                 {
-                    a.rewardAmount = _modelManager.achievementsModule.GetAchievementReward(expName, count);
-                    a.countToUnlock = _modelManager.achievementsModule.GetAchievementNeededToUnlock(expName, count);
-                    a.gpgsAchievementId = "{0}.{1}".Formatted(expName, count);
-                    count++;
+                    a.rewardAmount = _modelManager.achievementsModule.GetAchievementReward(settingsKey, index);
+                    a.countToUnlock = _modelManager.achievementsModule.GetAchievementNeededToUnlock(settingsKey, index);
+                    a.gpgsAchievementId = "{0}.{1}".Formatted(settingsKey, index);
+                    index++;
                 }
             }
         }
@@ -204,11 +204,11 @@ namespace Common.Managers
         {
             foreach (var config in configs)
             {
-                var cnt = 0;
+                var index = 0;
                 foreach (var a in config.list)
                 {
-                    a.isClaimed = PlayerPrefs.GetString("{0}.{1}.isClaimed".Formatted(config.modelSettingsKey, cnt), false.ToString()).ToBool();
-                    cnt++;
+                    a.isClaimed = PlayerPrefs.GetString("{0}.{1}.isClaimed".Formatted(config.modelSettingsKey, index), false.ToString()).ToBool();
+                    index++;
                 }
             }
         }

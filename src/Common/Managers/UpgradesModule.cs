@@ -19,24 +19,24 @@ namespace Common.Managers
         /// keyTimeWrapFormulaBase(6) gives "time.wrap.6.price.formula.base". Editing this text
         /// changes both the registered key and the key read by the getter.
         /// </summary>
-        private string keyTimeWrapFormulaBase(int hoursIndex)
+        private string keyTimeWrapFormulaBase(int hours)
         {
-            return "time.wrap." + hoursIndex + ".price.formula.base";
+            return "time.wrap." + hours + ".price.formula.base";
         }
 
-        private string keyTimeWrapFormulaBaseMultiplier(int hoursIndex)
+        private string keyTimeWrapFormulaBaseMultiplier(int hours)
         {
-            return "time.wrap." + hoursIndex + ".price.formula.base.multiplier";
+            return "time.wrap." + hours + ".price.formula.base.multiplier";
         }
 
-        private string keyTimeWrapFormulaVariable_A(int hoursIndex)
+        private string keyTimeWrapFormulaVariable_A(int hours)
         {
-            return "time.wrap." + hoursIndex + ".price.formula.variable.a";
+            return "time.wrap." + hours + ".price.formula.variable.a";
         }
 
-        private string keyTimeWrapFormulaVariable_B(int hoursIndex)
+        private string keyTimeWrapFormulaVariable_B(int hours)
         {
-            return "time.wrap." + hoursIndex + ".price.formula.variable.b";
+            return "time.wrap." + hours + ".price.formula.variable.b";
         }
 
         private string keyHardGlobalIncomeFormulaBase()
@@ -146,7 +146,7 @@ namespace Common.Managers
 
         /// <summary>
         /// Registers a default for every key the getters below read. Time wrap gets defaults only
-        /// for 6, 12, 24, 72 and 168 hours. Any other hoursIndex passed to the time wrap getters
+        /// for 6, 12, 24, 72 and 168 hours. Any other hour count passed to the time wrap getters
         /// builds a key that is never registered here.
         /// </summary>
         public override void FillModelDescription(ModelDescription descriptions)
@@ -233,26 +233,26 @@ namespace Common.Managers
         /**
          * Wrap up
          */
-        public float GetTimeWrapPriceFormulaBase(int hoursIndex)
+        public float GetTimeWrapPriceFormulaBase(int hours)
         {
             // Pass the hour count itself (6, 12, 24, 72 or 168), not a 0-based index into that
             // list.
-            return this.settings.GetFloat(keyTimeWrapFormulaBase(hoursIndex));
+            return this.settings.GetFloat(keyTimeWrapFormulaBase(hours));
         }
 
-        public float GetTimeWrapPriceFormulaBaseMultiplier(int hoursIndex)
+        public float GetTimeWrapPriceFormulaBaseMultiplier(int hours)
         {
-            return this.settings.GetFloat(keyTimeWrapFormulaBaseMultiplier(hoursIndex));
+            return this.settings.GetFloat(keyTimeWrapFormulaBaseMultiplier(hours));
         }
 
-        public float GetTimeWrapPriceFormulaVariable_A(int hoursIndex)
+        public float GetTimeWrapPriceFormulaVariable_A(int hours)
         {
-            return this.settings.GetFloat(keyTimeWrapFormulaVariable_A(hoursIndex));
+            return this.settings.GetFloat(keyTimeWrapFormulaVariable_A(hours));
         }
 
-        public float GetTimeWrapPriceFormulaVariable_B(int hoursIndex)
+        public float GetTimeWrapPriceFormulaVariable_B(int hours)
         {
-            return this.settings.GetFloat(keyTimeWrapFormulaVariable_B(hoursIndex));
+            return this.settings.GetFloat(keyTimeWrapFormulaVariable_B(hours));
         }
 
 
@@ -310,7 +310,7 @@ namespace Common.Managers
             return this.settings.GetFloat(keyKillingMonstersIncomeFormulaBase());
         }
 
-        public float GetKillingMonstersIncomePriceFormulaBaseMultilpier()
+        public float GetKillingMonstersIncomePriceFormulaBaseMultiplier()
         {
             return this.settings.GetFloat(keyKillingMonstersIncomeFormulaBaseMultiplier());
         }

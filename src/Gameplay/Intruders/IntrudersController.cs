@@ -80,13 +80,13 @@ namespace Gameplay.Intruders
             {
                 var spawnPoint = GameController.get.caveTransforms.Random();
 
-                var destinationPosition = GetDestinationGenerator();
+                var destinationGenerator = GetDestinationGenerator();
                 
                 var intruder = GetIntruder();
 
                 intruder.transform.position = spawnPoint.position;
                 
-                intruder.Init(this, destinationPosition);
+                intruder.Init(this, destinationGenerator);
                 activeIntruders.Add(intruder);
             }
         }
@@ -137,7 +137,7 @@ namespace Gameplay.Intruders
             var spawnPoint = GameController.get.caveTransforms.Random();
             
             // Every member of the group shares one cave and one target generator.
-            var destinationPosition = GetDestinationGenerator();
+            var destinationGenerator = GetDestinationGenerator();
             
             for (var i = 0; i < _groupSize; i++)
             {
@@ -145,15 +145,15 @@ namespace Gameplay.Intruders
 
                 intruder.transform.position = spawnPoint.position;
                 
-                intruder.Init(this, destinationPosition);
+                intruder.Init(this, destinationGenerator);
                 activeIntruders.Add(intruder);
             }
         }
 
         void OfflineSpawnIntrudersGroups()
         {
-            var destinationPosition = GetDestinationGenerator();
-            var spawnPoint = destinationPosition.intruderDestinationTransform;
+            var destinationGenerator = GetDestinationGenerator();
+            var spawnPoint = destinationGenerator.intruderDestinationTransform;
             
             for (var i = 0; i < _groupSize; i++)
             {
@@ -164,7 +164,7 @@ namespace Gameplay.Intruders
                 var positionToSpawn = spawnPoint.position + UnityEngine.Random.insideUnitSphere;
                 intruder.transform.position = positionToSpawn;
                 
-                intruder.Init(this, destinationPosition);
+                intruder.Init(this, destinationGenerator);
                 activeIntruders.Add(intruder);
             }
         }
@@ -213,9 +213,9 @@ namespace Gameplay.Intruders
             }
             else
             {
-                var multiBonus = GetIntrudersSoftCoins();
-                _currencyManager.AddSoft(multiBonus);
-                ValueIndicatorPool.get.ShowIndicator(multiBonus.ToFormattedString("0.00"), true);
+                var softCoins = GetIntrudersSoftCoins();
+                _currencyManager.AddSoft(softCoins);
+                ValueIndicatorPool.get.ShowIndicator(softCoins.ToFormattedString("0.00"), true);
             }
 
             // Removing the intruder frees room under the spawn cap.
@@ -225,7 +225,7 @@ namespace Gameplay.Intruders
         
         double GetIntrudersSoftCoins()
         {
-            var generatorMultiplier = 0d;
+            var softCoins = 0d;
             // Example: 60 + mine shaft level 4 × 5 + 0 = 80, so each counted generator adds 80 ×
             // its income amount.
             var overallBoost = _onKillGlobalProductionTime + GameController.get.mineShaftLevel * _onKillMineShaftBoostTime + _currencyManager.killingMonstersTimeBoost;
@@ -241,10 +241,10 @@ namespace Gameplay.Intruders
                 if (!generatorReference.generator.config.upgradeable)
                     continue;
 
-                generatorMultiplier += generatorReference.generator.config.GetIncomeAmount() * overallBoost;
+                softCoins += generatorReference.generator.config.GetIncomeAmount() * overallBoost;
             }
 
-            return generatorMultiplier;
+            return softCoins;
         }
 
         void GolemTutorial()

@@ -166,19 +166,19 @@ namespace  Gameplay.Upgrades
 
         public void BuyGeneratorSoftUpgrade (string id)
         {
-            var generatorInitConfig = generatorReferences [id].generator;
+            var generator = generatorReferences [id].generator;
             // The soft upgrade stays locked until the generator level reaches upgradeRequirement.
-            if (generatorInitConfig.config.upgradeRequirement > generatorInitConfig.config.level) {
+            if (generator.config.upgradeRequirement > generator.config.level) {
                 return;
             }
 
-            if (_currencyManager.softCoins >= generatorInitConfig.config.GetSoftUpgradePriceForNextLevel ()) {
+            if (_currencyManager.softCoins >= generator.config.GetSoftUpgradePriceForNextLevel ()) {
                 
-                _currencyManager.AddSoft (-generatorInitConfig.config.GetSoftUpgradePriceForNextLevel ());
+                _currencyManager.AddSoft (-generator.config.GetSoftUpgradePriceForNextLevel ());
                 
-                generatorInitConfig.config.softUpgradeLevel += 1;
+                generator.config.softUpgradeLevel += 1;
 
-                Common.Managers.Manager.Get<Common.Managers.StatsManager> ().ClickerSoftUpgradeBought (generatorInitConfig.config.id);
+                Common.Managers.Manager.Get<Common.Managers.StatsManager> ().ClickerSoftUpgradeBought (generator.config.id);
 
                 Common.Managers.Manager.Get<Common.Managers.AchievementManager> ().RegisterEvent (Common.Managers.AchievementType.UpgradesAmount, 1);
 
@@ -188,19 +188,19 @@ namespace  Gameplay.Upgrades
 
         public void BuyGeneratorEliteUpgrade (string id)
         {
-            var generatorInitConfig = generatorReferences [id].generator;
+            var generator = generatorReferences [id].generator;
 
             // Elite upgrades need the generator to be bought at least once.
-            if (generatorInitConfig.config.level <= 0) {
+            if (generator.config.level <= 0) {
 
                 return;
             }
 
-            if (_currencyManager.eliteCoins >= generatorInitConfig.config.GetEliteUpgradePriceForNextLevel ()) {
-                _currencyManager.AddElite (-generatorInitConfig.config.GetEliteUpgradePriceForNextLevel ());
-                generatorInitConfig.config.eliteUpgradeLevel += 1;
+            if (_currencyManager.eliteCoins >= generator.config.GetEliteUpgradePriceForNextLevel ()) {
+                _currencyManager.AddElite (-generator.config.GetEliteUpgradePriceForNextLevel ());
+                generator.config.eliteUpgradeLevel += 1;
 
-                Common.Managers.Manager.Get<Common.Managers.StatsManager> ().ClickerEliteUpgradeBought (generatorInitConfig.config.id);
+                Common.Managers.Manager.Get<Common.Managers.StatsManager> ().ClickerEliteUpgradeBought (generator.config.id);
 
                 Common.Managers.Manager.Get<Common.Managers.AchievementManager> ().RegisterEvent (Common.Managers.AchievementType.UpgradesAmount, 1);
 
@@ -233,23 +233,23 @@ namespace  Gameplay.Upgrades
 
         private void SpawnGenerator (string id)
         {
-            GeneratorVisualizationConfig generatorConfig = generatorReferences [id].visualizationConfig;
+            GeneratorVisualizationConfig visualizationConfig = generatorReferences [id].visualizationConfig;
 
             // Without a prefab to instantiate, the slot must already hold a GeneratorVisualization
             // child, which is initialised in place.
-            if (generatorConfig.visualizationObject != null) {
+            if (visualizationConfig.visualizationObject != null) {
                 
-                GameObject instance = Instantiate (generatorConfig.visualizationObject.gameObject, generatorConfig.generatorPositionHolder.transform, false);
+                GameObject instance = Instantiate (visualizationConfig.visualizationObject.gameObject, visualizationConfig.generatorPositionHolder.transform, false);
                 
                 if (instance == null) {
                     
                     return;
                 }
             
-                instance.GetComponent<GeneratorVisualization.GeneratorVisualization> ().Init (id, generatorConfig.generatorOutputName);
+                instance.GetComponent<GeneratorVisualization.GeneratorVisualization> ().Init (id, visualizationConfig.generatorOutputName);
             } else {
 
-                generatorConfig.generatorPositionHolder.GetComponentInChildren<GeneratorVisualization.GeneratorVisualization> ().Init (id, generatorConfig.generatorOutputName);
+                visualizationConfig.generatorPositionHolder.GetComponentInChildren<GeneratorVisualization.GeneratorVisualization> ().Init (id, visualizationConfig.generatorOutputName);
             }
         }
 

@@ -55,7 +55,7 @@ namespace Gameplay.Upgrades
 
 		public GeneralFormula eliteUpgradePriceFormula = new GeneralFormula();
 
-		private CurrencyManager _currencyM;
+		private CurrencyManager _currencyManager;
 
 		/// <summary>
 		/// Looked up on first use because this serializable class has no Awake of its own.
@@ -64,11 +64,11 @@ namespace Gameplay.Upgrades
 		{
 			get
 			{
-				if (_currencyM == null)
+				if (_currencyManager == null)
 				{
-					_currencyM = Manager.Get<CurrencyManager>();
+					_currencyManager = Manager.Get<CurrencyManager>();
 				}
-				return _currencyM;
+				return _currencyManager;
 			}
 		}
 

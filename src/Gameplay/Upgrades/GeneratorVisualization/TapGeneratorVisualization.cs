@@ -87,7 +87,7 @@ namespace Gameplay.Upgrades.GeneratorVisualization
         public override void Block() {}
         public override void Unblock() {}
 
-        public void EnableAutoTap()
+        public void ToggleAutoTap()
         {
             // Each call toggles auto-tap on or off.
             _autoTappingEnabled = !_autoTappingEnabled;
